@@ -306,16 +306,16 @@ public class EnemyBehaviour : MonoBehaviour
 			AttackAction();
 		}
 
-		// Regeneration waits regenerationDelay after the last hit and repeats at the same
-		// interval. regenerationPeriod is not used here. Each tick restores
-		// healthPercentPerRegeneration as a fraction of max health, so 0.05 on 200 max gives 10.
+		// Regeneration waits regenerationDelay after the last hit and repeats every
+		// regenerationPeriod. Each tick restores healthPercentPerRegeneration as a fraction of max
+		// health, so 0.05 on 200 max gives 10.
 		if(HasPerk((int)PerkType.Regenerating) && health < maxHealth && Time.time > lastDamageTakenTS + regenerationDelay && Time.time > nextRegeneration)
 		{
 			health += maxHealth * healthPercentPerRegeneration;
 
 			health = Mathf.Clamp(health, 0, maxHealth);
 
-			nextRegeneration = Time.time + regenerationDelay;
+			nextRegeneration = Time.time + regenerationPeriod;
 
 			healthBar.SetCurrent(health);
 		}
@@ -1318,9 +1318,8 @@ public class EnemyBehaviour : MonoBehaviour
 		}
 
 		// Every surplus step can level up more than once. Each level costs 10% more experience:
-		// 100, then 110, then 121. A strict ">" means experience exactly equal to the cost is kept
-		// rather than spent, even though the early return above allows it.
-		while(exp > expForLevel)
+		// 100, then 110, then 121. Experience exactly equal to the cost is spent too.
+		while(exp >= expForLevel)
 		{
 			level++;
 			exp = exp - expForLevel;

@@ -245,11 +245,13 @@ public class GameController : Singleton<GameController>
 			Singleton<MainMenu>.Instance.HUD.SetLevel (levelsCompleted);
 
 			if (levelsCompleted >= maxLevels) {
-				// On the final level, only the exp not already granted at stage changes is added.
+				// On the final level, only the exp not already granted at stage changes is added,
+				// and givedExp records it so that NextLevel adds nothing more.
 				int addexp = expForThisRun - givedExp;
 
 				Debug.Log ("You've got " + addexp + " exp for this stage!");
 				Singleton<ProgressionHelper>.Instance.AddExp (addexp);
+				givedExp = expForThisRun;
 			} else {
 				Singleton<CameraBehaviour>.Instance.SetZoom (false, 0);
 				TorchBehaviour[] torches = GameObject.Find ("LevelObjects").GetComponentsInChildren<TorchBehaviour> ();
@@ -308,8 +310,9 @@ public class GameController : Singleton<GameController>
 
 	public void NextLevel ()
 	{
-		// After the final level, the first call shows the end screen and grants the remaining exp.
-		// Later calls only keep isFinishingLevel set, which keeps controls disabled.
+		// After the final level, the first call shows the end screen; the remaining exp was granted
+		// by FinishLevel, so addexp is 0 here. Later calls only keep isFinishingLevel set, which
+		// keeps controls disabled.
 		if (levelsCompleted >= maxLevels) {
 			if (gameFinished) {
 				isFinishingLevel = true;

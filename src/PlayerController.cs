@@ -98,10 +98,10 @@ public class PlayerController : MonoBehaviour {
 
 		SetWeapon(startWeapon, startWeaponGrade);
 		
+		SetSecondary(secondaryBackUp, -1, true);
 		if (startSecondary) {
 			SetSecondary(startSecondary);
 		}
-		SetSecondary(secondaryBackUp, -1, true);
 
 		weaponAim = weaponPivot.GetComponent<WeaponAim>();
 
@@ -258,6 +258,7 @@ public class PlayerController : MonoBehaviour {
 		}
 
 		if (Input.GetKeyDown(KeyCode.E) && (Time.time - lastRollStartedTs) > rollRecharge) {
+			isRolling = true;
 		}
 		
 		if (Input.GetKeyDown(KeyCode.Mouse0) || GamepadHelper.Charge())
@@ -801,8 +802,7 @@ public class PlayerController : MonoBehaviour {
 			secondaryBackUpWeaponController = weap.GetComponent<SecondaryWeaponController>();
 		} else {
 			// Picking up a primary secondary hides the backup, which therefore has to exist
-			// already. Start creates it after startSecondary, so one given in the inspector hits
-			// this before the backup is set.
+			// already. Start creates it before startSecondary for this reason.
 			secondaryBackUpWeapon.SetActive(false);
 		
 			Destroy(hiddenSecondary);

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SplashBehaviour : MonoBehaviour
+{
+	public void Clean ()
+	{
+		Destroy (gameObject);
+	}
+}
