@@ -9,10 +9,11 @@ namespace UnityEngine
 		// Stand-in only: the last state played (null at first) and how many times Play was called.
 		public string currentState;
 		public int playCount;
+		public float playedTime;
 
-		Dictionary<string, bool> bools = new Dictionary<string, bool>();
-		Dictionary<string, float> floats = new Dictionary<string, float>();
-		Dictionary<string, int> ints = new Dictionary<string, int>();
+		[System.NonSerialized] Dictionary<string, bool> bools = new Dictionary<string, bool>();
+		[System.NonSerialized] Dictionary<string, float> floats = new Dictionary<string, float>();
+		[System.NonSerialized] Dictionary<string, int> ints = new Dictionary<string, int>();
 
 		public void Play(string stateName)
 		{
@@ -23,6 +24,7 @@ namespace UnityEngine
 		{
 			currentState = stateName;
 			playCount++;
+			playedTime = Time.time;
 		}
 
 		public void SetBool(string name, bool value)
