@@ -14,6 +14,7 @@ using UnityEngine.UI;
 public static class Host
 {
 	private static Vector3? aim;
+	private static EventSystem scene;
 
 	public const string Commands = "Commands: press KEY[+KEY], hold KEY[+KEY] SECONDS, click BUTTON, aim X Y, hover NAME, unhover NAME, slide NAME VALUE, wait SECONDS, look, quit.";
 
@@ -24,6 +25,7 @@ public static class Host
 		aim = null;
 		Engine.RegisterScene(0, Scene.Build);
 		Engine.LoadScene(0);
+		scene = UnityEngine.Object.FindObjectOfType<EventSystem>();
 		// The menu takes a moment to come up; the menu ignores presses within 0.1 s of loading.
 		Wait(0.5f);
 	}
@@ -39,6 +41,13 @@ public static class Host
 		if (aim.HasValue && Camera.main != null)
 			Engine.MousePosition = Camera.main.WorldToScreenPoint(aim.Value);
 		Engine.Step();
+		// A scene reloaded at the end of the frame is seen once its scripts have started, as Unity
+		// draws it only after its first frame.
+		if (scene == null)
+		{
+			scene = UnityEngine.Object.FindObjectOfType<EventSystem>();
+			Engine.Step();
+		}
 	}
 
 	public static void Wait(float seconds)

@@ -119,6 +119,9 @@ public static partial class Scene
 
 	private static void BuildMenus()
 	{
+		// Made first and left active, so that PauseMenu.Start runs before MainMenu.Start hides it
+		// (scripts start in the order their objects were made).
+		GameObject pause = Ui("PauseMenuPanel", null);
 		GameObject canvas = Ui("MainMenuCanvas", null);
 		canvas.AddComponent<Image>();
 		MainMenu menu = canvas.AddComponent<MainMenu>();
@@ -143,7 +146,7 @@ public static partial class Scene
 		slider.value = 1;
 		slider.onValueChanged.AddListener(volumeSlider.SetVolume);
 
-		GameObject pause = Ui("PauseMenuPanel", canvas);
+		pause.transform.SetParent(canvas.transform, false);
 		pause.Add<Animator>();
 		pause.Sound("seal_unlocked");
 		pause.AddComponent<PauseMenu>();
@@ -158,7 +161,6 @@ public static partial class Scene
 		Label("StageCompletedTitle", stageVersion, "Completed", 0, 200);
 		Label("StageCompletedNumber", stageVersion, "Stage", 0, 160);
 		SealsRow("SealsPanel", pause, false);
-		pause.Off();
 
 		BuildStatistics(canvas, menu);
 

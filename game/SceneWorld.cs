@@ -387,6 +387,8 @@ public static partial class Scene
 		CrossbowWeaponController crossbow = root.Add<CrossbowWeaponController>();
 		crossbow.reloadSound = Clip("crossbow_reload");
 		Secondary(crossbow, "Crossbow", 25, 0.4f, 20, 0.5f, 1, true, 8, "bolt", true, 1);
+		// The crossbow launches a bolt on every step of its attack: one step, one bolt.
+		crossbow.attackDuration = 0;
 		return root;
 	}
 

@@ -29,12 +29,12 @@ public static class World
 
 		GameObject playerObject = GameObject.FindWithTag("Player");
 		PlayerController player = playerObject != null ? playerObject.GetComponent<PlayerController>() : null;
-		if (player != null && player.weaponController != null)
+		if (player != null)
 		{
+			string weapon = player.weaponController ? player.weaponController.GetFullName() + " " + N(player.weaponController.currentResource) + "/" + N(player.weaponController.resource) : "none";
 			string secondary = player.secondaryWeapon ? player.secondaryWeaponController.displayName + " (" + player.secondaryWeaponController.currentAmmo + " " + player.secondaryWeaponController.ammoName + ")" : "none";
 			s.AppendLine("Player at " + P(player.transform.position) + ": health " + N(player.health) + "/" + N(player.maxHealth)
-				+ ", weapon " + player.weaponController.GetFullName() + " " + N(player.weaponController.currentResource) + "/" + N(player.weaponController.resource)
-				+ ", secondary " + secondary + ", potions " + player.potions + "/" + player.maxPotions
+				+ ", weapon " + weapon + ", secondary " + secondary + ", potions " + player.potions + "/" + player.maxPotions
 				+ (player.isRolling ? ", rolling" : "") + (player.isDead ? ", DEAD" : ""));
 		}
 		int i = 0;

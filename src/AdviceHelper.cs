@@ -20,6 +20,8 @@ public class AdviceHelper : Singleton<AdviceHelper>
 	public float showDuration = 4;
 
 	List<string> shownKeys = new List<string> ();
+	List<string> pendingKeys = new List<string> ();
+	bool isShowing;
 	float pauseEndTS;
 
 	const string prefsKey = "AdvicesShown";
@@ -30,29 +32,39 @@ public class AdviceHelper : Singleton<AdviceHelper>
 		Load ();
 	}
 
+	// Tips wait in line: one shows at a time, none during the pause or while the HUD is hidden.
 	public void ShowAdvice (string key)
 	{
 		Load ();
-		// A tip asked for during the pause is not marked shown, so it can show later.
-		if (shownKeys.Contains (key) || Time.time < pauseEndTS)
+		if (shownKeys.Contains (key) || pendingKeys.Contains (key))
 			return;
-		Advice advice = null;
-		foreach (Advice a in advices) {
-			if (a.key == key) {
-				advice = a;
-				break;
+		pendingKeys.Add (key);
+		ShowNext ();
+	}
+
+	void Update ()
+	{
+		ShowNext ();
+	}
+
+	void ShowNext ()
+	{
+		if (isShowing || Time.time < pauseEndTS || pendingKeys.Count == 0 || !adviceText.transform.parent.gameObject.activeInHierarchy)
+			return;
+		string key = pendingKeys [0];
+		pendingKeys.RemoveAt (0);
+		foreach (Advice advice in advices) {
+			if (advice.key == key) {
+				adviceText.text = advice.text;
+				adviceText.gameObject.SetActive (true);
+				Debug.Log ("Tip: " + advice.text);
+				shownKeys.Add (key);
+				Store ();
+				isShowing = true;
+				Invoke ("HideAdvice", showDuration);
+				return;
 			}
 		}
-		if (advice == null)
-			return;
-		adviceText.text = advice.text;
-		adviceText.gameObject.SetActive (true);
-		Debug.Log ("Tip: " + advice.text);
-		shownKeys.Add (key);
-		Store ();
-		// A newer tip gets its full duration.
-		CancelInvoke ();
-		Invoke ("HideAdvice", showDuration);
 	}
 
 	public void SetPause (float seconds)
@@ -71,6 +83,7 @@ public class AdviceHelper : Singleton<AdviceHelper>
 	void HideAdvice ()
 	{
 		adviceText.gameObject.SetActive (false);
+		isShowing = false;
 	}
 
 	// The keys of the shown tips, one a line.

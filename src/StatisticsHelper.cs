@@ -74,6 +74,9 @@ public class StatisticsHelper : Singleton<StatisticsHelper>
 			metric = new Metric ();
 			metric.name = name;
 			metric.type = type;
+			// A metric first met in a later run counts the runs before it as zeros.
+			foreach (Metric other in metrics)
+				metric.runs = Mathf.Max (metric.runs, other.runs);
 			metrics.Add (metric);
 		}
 		return metric;
