@@ -1,0 +1,196 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class FlowTests : TestGame
+{
+	static PortalBehaviour Portal => Singleton<PortalBehaviour>.Instance;
+	static ProgressionHelper Progress => Singleton<ProgressionHelper>.Instance;
+
+	static GameObject[] Enemies => GameObject.FindGameObjectsWithTag("Enemy");
+
+	static string Text(string name) => GameObject.Find(name).GetComponent<Text>().text;
+
+	static string Music => Singleton<AmbientMusicPlayer>.Instance.GetComponent<AudioSource>().clip.name;
+
+	static void KillAll()
+	{
+		foreach (GameObject enemy in Enemies)
+			enemy.GetComponent<EnemyBehaviour>().GetDamage(10000, 0);
+	}
+
+	void EnterPortal()
+	{
+		Player.transform.position = Portal.transform.position;
+		Do("wait 0.1");
+	}
+
+	void FinishLevel(int levelsCompleted)
+	{
+		Game.levelsCompleted = levelsCompleted;
+		KillAll();
+		EnterPortal();
+	}
+
+	[Fact]
+	public void KillingEveryEnemyOpensThePortalToTheNextLevel()
+	{
+		StartRun();
+		EnemyBehaviour[] enemies = Enemies.Select(e => e.GetComponent<EnemyBehaviour>()).ToArray();
+		foreach (EnemyBehaviour enemy in enemies.Skip(1))
+			enemy.GetDamage(10000, 0);
+		Assert.False(Portal.isActive);
+		enemies[0].GetDamage(10000, 0);
+		Assert.True(Portal.isActive);
+		Player.health = 50;
+		EnterPortal();
+		Assert.True(Game.isControlDisabled());
+		Do("wait 3.2");
+		Assert.Equal("+30", Text("NewExp"));
+		Assert.Equal("30", Text("TotalExp"));
+		Assert.True(Shown("ParTimeBonus"));
+		Assert.Equal(60, Player.health);
+		Assert.Contains(enemies, e => e.level == 2);
+		Assert.Equal(2, Game.GetLevelNumber());
+		Assert.False(Portal.isActive);
+		Assert.All(enemies, e => Assert.False(e.isDead));
+		Assert.True(GameObject.Find("Sunlight").activeSelf);
+		Assert.Equal(2, Log.Count(l => l.StartsWith("Level generated")));
+		Assert.False(Game.isControlDisabled());
+	}
+
+	[Fact]
+	public void LevelOverParTimeGivesNoBonusNorHeal()
+	{
+		StartRun();
+		Singleton<StageHelper>.Instance.stages[0].parTime = -1;
+		Player.health = 50;
+		FinishLevel(0);
+		Do("wait 3.2");
+		Assert.Equal("+20", Text("NewExp"));
+		Assert.False(Shown("ParTimeBonus"));
+		Assert.Equal(50, Player.health);
+	}
+
+	[Fact]
+	public void StageBoundaryPaysTheStageOnceNamesTheUnlockAndChangesTheLook()
+	{
+		StartRun();
+		Game.expForThisRun = 280;
+		FinishLevel(4);
+		Assert.Equal(2, Progress.save.level);
+		Assert.Equal(10, Progress.save.exp);
+		Assert.True(Logged("You've unlocked Squire!"));
+		Assert.Equal("Stage I", Text("StageCompletedNumber"));
+		Do("wait 6.2");
+		Assert.Equal("music_stage2", Music);
+		Assert.Equal(1, Singleton<StageHelper>.Instance.GetCurrentStageNumber());
+		Assert.All(Object.FindObjectsOfType<LevelObjectBehaviour>(), w => Assert.Equal("tiles2_wall", w.GetComponent<SpriteRenderer>().sprite.name));
+		Assert.False(GameObject.Find("Sunlight"));
+		FinishLevel(5);
+		Do("wait 2.5");
+		Assert.Equal(2, Progress.save.level);
+		Assert.Equal(10, Progress.save.exp);
+		Assert.Equal(1, Log.Count(l => l.Contains("exp for this stage")));
+	}
+
+	[Fact]
+	public void CollectibleOnLevelFiveIsPickedUpAndShownOnTheBoard()
+	{
+		StartRun();
+		FinishLevel(3);
+		Do("wait 3.2");
+		CollectibleBehaviour collectible = Object.FindObjectOfType<CollectibleBehaviour>();
+		Assert.Equal(5, Game.GetLevelNumber());
+		Player.transform.position = collectible.transform.position;
+		Do("wait 0.1");
+		Assert.False(collectible);
+		Assert.Equal(collectible.collectible.name, Singleton<CollectibleHelper>.Instance.GetUnlocked().Single().name);
+		FinishLevel(4);
+		Do("wait 2.2");
+		Assert.True(Shown("CollectibleBonus"));
+	}
+
+	[Fact]
+	public void NoCollectibleLevelWhenAllAreUnlocked()
+	{
+		CollectibleHelper helper = Singleton<CollectibleHelper>.Instance;
+		foreach (Collectible c in helper.collectibles)
+			helper.Unlock(c);
+		StartRun();
+		FinishLevel(3);
+		Do("wait 3.2");
+		Assert.Equal(5, Game.GetLevelNumber());
+		Assert.Null(Object.FindObjectOfType<CollectibleBehaviour>());
+	}
+
+	[Fact]
+	public void VaultPortalLeadsIntoAFreshRun()
+	{
+		Do("click VaultButton", "wait 2");
+		Assert.True(Portal.isActive);
+		Assert.Empty(Enemies);
+		EnterPortal();
+		Do("wait 2.5");
+		Assert.False(Game.isEnteringTheVault);
+		Assert.Equal(4, Enemies.Length);
+		Assert.Equal("music_start", Music);
+		Assert.NotNull(GameObject.Find("HUDCanvas"));
+		Assert.False(Game.isControlDisabled());
+	}
+
+	[Fact]
+	public void GameOverNamesTheEnemyShowsTheRunAndSavesStatistics()
+	{
+		StartRun();
+		Game.expForThisRun = 300;
+		Player.Damage(1000, "Orc");
+		Do("wait 0.5");
+		Assert.True(Shown("GameOver"));
+		Assert.Equal("Killed by\nOrc.", Text("KillerText"));
+		Assert.Equal("portrait_orc", GameObject.Find("KillerPortrait").GetComponent<Image>().sprite.name);
+		Assert.StartsWith("\"", Text("FlavourText"));
+		Assert.Equal("Squire", GameObject.Find("SealsBlock1").GetComponentInChildren<ShowTooltip>().text);
+		Assert.Equal("Levels completed: 0", Text("LevelScore"));
+		Assert.Equal("Spent time: 2 s", Text("TimeScore"));
+		Assert.Contains("Killed by :Orc", PlayerPrefs.GetString("Statistics"));
+		Assert.Equal("music_game_over", Music);
+	}
+
+	[Fact]
+	public void GameOverByATrapOrByThePlayersOwnDustCloud()
+	{
+		StartRun();
+		LevelGenerator generator = Singleton<LevelGenerator>.Instance;
+		Player.Damage(1000, generator.trapPrefabs[1].GetComponent<TrapBehaviour>().displayName);
+		Do("wait 0.5");
+		Assert.Equal("portrait_spear_trap", GameObject.Find("KillerPortrait").GetComponent<Image>().sprite.name);
+		Assert.Equal("\"It was waiting behind the wall all along.\"", Text("FlavourText"));
+		Do("click RestartButton", "wait 2.5");
+		GameObject hammer = generator.pickUpPrefabs.Select(p => p.GetComponent<WeaponPickUpBehaviour>().weapon).Single(w => w.GetComponent<HammerWeaponController>());
+		Player.health = 1;
+		Object.Instantiate(hammer.GetComponent<HammerWeaponController>().dustCloudObject, Player.transform.position, Quaternion.identity);
+		Do("wait 0.5");
+		Assert.Equal("Killed by\nSir Bucket.", Text("KillerText"));
+		Assert.Equal("portrait_sir_bucket", GameObject.Find("KillerPortrait").GetComponent<Image>().sprite.name);
+	}
+
+	[Fact]
+	public void LastLevelShowsTheEndScreenAndGrantsTheRestOnce()
+	{
+		StartRun();
+		Game.expForThisRun = 250;
+		Game.givedExp = 200;
+		FinishLevel(24);
+		Do("wait 2.5");
+		Assert.True(Shown("GameFinish"));
+		Assert.False(Shown("GameOver"));
+		Assert.Equal(140, Progress.save.exp);
+		Assert.Equal("music_game_finish", Music);
+		Assert.Contains("Levels completed", PlayerPrefs.GetString("Statistics"));
+		Do("wait 3");
+		Assert.Equal(140, Progress.save.exp);
+		Assert.True(Game.isControlDisabled());
+	}
+}
