@@ -92,17 +92,11 @@ public class AdviceHelper : Singleton<AdviceHelper>
 		if (isLoaded)
 			return;
 		isLoaded = true;
-		if (!PlayerPrefs.HasKey (prefsKey))
-			return;
-		foreach (string shown in PlayerPrefs.GetString (prefsKey).Split ('\n')) {
-			if (shown != string.Empty)
-				shownKeys.Add (shown);
-		}
+		shownKeys.AddRange (SavedLines.Load (prefsKey));
 	}
 
 	void Store ()
 	{
-		PlayerPrefs.SetString (prefsKey, string.Join ("\n", shownKeys.ToArray ()));
-		PlayerPrefs.Save ();
+		SavedLines.Store (prefsKey, shownKeys);
 	}
 }

@@ -74,17 +74,11 @@ public class CollectibleHelper : Singleton<CollectibleHelper>
 		if (isLoaded)
 			return;
 		isLoaded = true;
-		if (!PlayerPrefs.HasKey (prefsKey))
-			return;
-		foreach (string name in PlayerPrefs.GetString (prefsKey).Split ('\n')) {
-			if (name != string.Empty)
-				unlockedNames.Add (name);
-		}
+		unlockedNames.AddRange (SavedLines.Load (prefsKey));
 	}
 
 	void Store ()
 	{
-		PlayerPrefs.SetString (prefsKey, string.Join ("\n", unlockedNames.ToArray ()));
-		PlayerPrefs.Save ();
+		SavedLines.Store (prefsKey, unlockedNames);
 	}
 }

@@ -89,9 +89,7 @@ public class StatisticsHelper : Singleton<StatisticsHelper>
 			return;
 		isLoaded = true;
 		metrics.Clear ();
-		if (!PlayerPrefs.HasKey (prefsKey))
-			return;
-		foreach (string line in PlayerPrefs.GetString (prefsKey).Split ('\n')) {
+		foreach (string line in SavedLines.Load (prefsKey)) {
 			string[] parts = line.Split (new char[] { '\t' }, 6);
 			if (parts.Length < 6)
 				continue;
@@ -117,7 +115,6 @@ public class StatisticsHelper : Singleton<StatisticsHelper>
 				+ metric.runs.ToString (CultureInfo.InvariantCulture) + "\t"
 				+ metric.name);
 		}
-		PlayerPrefs.SetString (prefsKey, string.Join ("\n", lines.ToArray ()));
-		PlayerPrefs.Save ();
+		SavedLines.Store (prefsKey, lines);
 	}
 }
