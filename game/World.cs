@@ -32,7 +32,8 @@ public static class World
 		if (player != null)
 		{
 			string weapon = player.weaponController ? player.weaponController.GetFullName() + " " + N(player.weaponController.currentResource) + "/" + N(player.weaponController.resource) : "none";
-			string secondary = player.secondaryWeapon ? player.secondaryWeaponController.displayName + " (" + player.secondaryWeaponController.currentAmmo + " " + player.secondaryWeaponController.ammoName + ")" : "none";
+			string secondary = player.secondaryWeapon ? player.secondaryWeaponController.displayName + " (" + player.secondaryWeaponController.currentAmmo + " " + player.secondaryWeaponController.ammoName + ")"
+				: player.secondaryBackUp ? player.secondaryBackUp.GetComponent<SecondaryWeaponController>().displayName + " (backup)" : "none";
 			s.AppendLine("Player at " + P(player.transform.position) + ": health " + N(player.health) + "/" + N(player.maxHealth)
 				+ ", weapon " + weapon + ", secondary " + secondary + ", potions " + player.potions + "/" + player.maxPotions
 				+ (player.isRolling ? ", rolling" : "") + (player.isDead ? ", DEAD" : ""));
