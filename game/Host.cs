@@ -14,7 +14,6 @@ using UnityEngine.UI;
 public static class Host
 {
 	private static Vector3? aim;
-	private static EventSystem scene;
 
 	public const string Commands = "Commands: press KEY[+KEY], hold KEY[+KEY] SECONDS, click BUTTON, aim X Y, hover NAME, unhover NAME, slide NAME VALUE, wait SECONDS, look, quit.";
 
@@ -25,7 +24,6 @@ public static class Host
 		aim = null;
 		Engine.RegisterScene(0, Scene.Build);
 		Engine.LoadScene(0);
-		scene = UnityEngine.Object.FindObjectOfType<EventSystem>();
 		// The menu takes a moment to come up; the menu ignores presses within 0.1 s of loading.
 		Wait(0.5f);
 	}
@@ -40,17 +38,13 @@ public static class Host
 	{
 		if (aim.HasValue && Camera.main != null)
 			Engine.MousePosition = Camera.main.WorldToScreenPoint(aim.Value);
-		Engine.Step();
 		// A scene reloaded at the end of the frame is seen once its scripts have started, as Unity
 		// draws it only after its first frame.
-		if (scene == null)
-		{
-			scene = UnityEngine.Object.FindObjectOfType<EventSystem>();
+		if (Engine.Step())
 			Engine.Step();
-		}
 	}
 
-	public static void Wait(float seconds)
+	private static void Wait(float seconds)
 	{
 		int frames = (int)Math.Round(seconds / Time.fixedDeltaTime);
 		for (int i = 0; i < frames && !Engine.QuitRequested; i++)
@@ -192,7 +186,7 @@ public static class Host
 	public static string Look()
 	{
 		StringBuilder s = new StringBuilder();
-		EventSystem events = UnityEngine.Object.FindObjectOfType<EventSystem>();
+		EventSystem events = EventSystem.current;
 		s.Append("== Time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s");
 		if (Time.timeScale == 0)
 			s.Append(", time stopped");
@@ -231,10 +225,12 @@ public static class Host
 		if (panel.name == "HealthPanel" || panel.name == "HealthMorePanel")
 		{
 			StringBuilder hearts = new StringBuilder();
+			RTInterface rt = Singleton<RTInterface>.Instance;
 			foreach (Image heart in panel.GetComponentsInChildren<Image>())
 			{
-				if (heart.color.a > 0 && heart.sprite != null)
-					hearts.Append(heart.sprite.name.Contains("full") ? "#" : heart.sprite.name.Contains("three") ? "3" : heart.sprite.name.Contains("half") ? "2" : heart.sprite.name.Contains("quarter") ? "1" : "0");
+				int fill = Math.Max(Array.IndexOf(rt.hearts, heart.sprite), Array.IndexOf(rt.topHearts, heart.sprite));
+				if (heart.color.a > 0 && fill >= 0)
+					hearts.Append("#3210"[fill]);
 			}
 			return hearts.Length > 0 ? "hearts [" + hearts + "]" : "";
 		}
@@ -260,7 +256,7 @@ public static class Host
 			parts.Add((isPanel ? "" : go.name + " ") + "\"" + text.text.Replace("\n", " ") + "\"");
 		if (tip != null && image != null && image.color.a > 0)
 			parts.Add("(" + go.name + ": " + (string.IsNullOrEmpty(tip.text) ? "-" : tip.text) + ")");
-		else if (image != null && image.sprite != null && image.color.a > 0 && !isPanel && go.GetComponent<Button>() == null && (go.name.Contains("Image") || go.name.Contains("Portrait")))
+		else if (image != null && image.sprite != null && image.color.a > 0 && !isPanel && (go.name.Contains("Image") || go.name.Contains("Portrait")))
 			parts.Add(go.name + " <" + image.sprite.name + ">");
 		Slider slider = go.GetComponent<Slider>();
 		if (slider != null)

@@ -12,6 +12,6 @@ public static partial class Scene
 		AdviceHelper advice = BuildWorld();
 		GameObject hud = BuildHud();
 		advice.adviceText = hud.transform.Find("AdviceText").GetComponent<Text>();
-		BuildMenus();
+		BuildMenus(hud);
 	}
 }

@@ -77,12 +77,11 @@ public static partial class Scene
 		return r;
 	}
 
-	public static CircleCollider2D Circle(this GameObject go, float radius, bool trigger, float x = 0, float y = 0)
+	public static CircleCollider2D Circle(this GameObject go, float radius, bool trigger)
 	{
 		CircleCollider2D c = go.AddComponent<CircleCollider2D>();
 		c.radius = radius;
 		c.isTrigger = trigger;
-		c.offset = new Vector2(x, y);
 		return c;
 	}
 

@@ -5,16 +5,15 @@ using UnityEngine.UI;
 /// <summary>The scene's two canvases: the HUD and the menus, with every object the scripts look up.</summary>
 public static partial class Scene
 {
-	public const int Seals = 6;
-	public const int MonsterSlots = 4;
+	private const int Seals = 6;
+	private const int MonsterSlots = 4;
 
 	private static GameObject BuildHud()
 	{
 		GameObject hud = Ui("HUDCanvas", null);
 		RTInterface rt = hud.AddComponent<RTInterface>();
-		// Heart sprites sort by name from full to empty, as RTInterface's animations expect.
-		rt.hearts = new[] { Spr("heart0_full"), Spr("heart1_threequarters"), Spr("heart2_half"), Spr("heart3_quarter"), Spr("heart4_empty") };
-		rt.topHearts = new[] { Spr("topheart0_full"), Spr("topheart1_threequarters"), Spr("topheart2_half"), Spr("topheart3_quarter"), Spr("topheart4_empty") };
+		rt.hearts = Hearts("heart");
+		rt.topHearts = Hearts("topheart");
 		rt.stone = Spr("stone_icon");
 		rt.marks = Sprs("marks", 25, 1, "00");
 		rt.sand = Sprs("sand", 7);
@@ -22,12 +21,8 @@ public static partial class Scene
 		for (int k = 0; k < rt.bottles.Length; k++)
 			rt.bottles[k] = new BottleSprites { sprites = Sprs("bottle" + (k + 2) + "_", k + 3) };
 
-		GameObject health = Ui("HealthPanel", hud, -600, 330);
-		for (int i = 1; i <= 5; i++)
-			Heart("Heart" + i.ToString("00"), health, i);
-		GameObject more = Ui("HealthMorePanel", hud, -600, 300);
-		for (int i = 1; i <= 20; i++)
-			Heart("Heart" + i.ToString("00"), more, i);
+		HeartRow("HealthPanel", hud, 330, 5);
+		HeartRow("HealthMorePanel", hud, 300, 20);
 
 		Label("PotionsText", hud, "", -600, -300);
 		Pic("PotionsImage", hud, "bottle2_0", -640, -300);
@@ -52,13 +47,25 @@ public static partial class Scene
 		BuildBillboard(hud);
 
 		Label("AdviceText", hud, "", 0, -200).gameObject.Off();
-		hudTooltip = Tooltip("HUDTooltip", hud);
+		Tooltip("HUDTooltip", hud);
 		return hud;
 	}
 
-	private static void Heart(string name, GameObject row, int i)
+	// Heart sprites sort by name from full to empty, as RTInterface's animations expect.
+	private static Sprite[] Hearts(string prefix)
 	{
-		Pic(name, row, "heart4_empty", i * 30, 0).gameObject.Add<Animator>();
+		string[] fills = { "full", "threequarters", "half", "quarter", "empty" };
+		Sprite[] hearts = new Sprite[fills.Length];
+		for (int i = 0; i < fills.Length; i++)
+			hearts[i] = Spr(prefix + i + "_" + fills[i]);
+		return hearts;
+	}
+
+	private static void HeartRow(string name, GameObject hud, float y, int count)
+	{
+		GameObject row = Ui(name, hud, -600, y);
+		for (int i = 1; i <= count; i++)
+			Pic("Heart" + i.ToString("00"), row, "heart4_empty", i * 30, 0).gameObject.Add<Animator>();
 	}
 
 	private static void BuildBillboard(GameObject hud)
@@ -117,7 +124,7 @@ public static partial class Scene
 		return row;
 	}
 
-	private static void BuildMenus()
+	private static void BuildMenus(GameObject hud)
 	{
 		// Made first and left active, so that PauseMenu.Start runs before MainMenu.Start hides it
 		// (scripts start in the order their objects were made).
@@ -181,23 +188,19 @@ public static partial class Scene
 		menu.VaultPanel = vault.Off();
 
 		GameObject splash = Ui("ExitSplashPanel", canvas);
-		splash.AddComponent<ExitSplashBehaviour>();
+		ExitSplashBehaviour exit = splash.AddComponent<ExitSplashBehaviour>();
 		Pic("SplashImage", splash, "exit_splash").color = new Color(1, 1, 1, 0);
 		Label("SplashText", splash, "Thanks for playing! Get the full game on the store page.", 0, 100);
-		Button store = Btn("StoreButton", splash, "Store page", null, menu, 0, 0);
-		store.onClick.RemoveAllListeners();
-		store.onClick.AddListener(splash.GetComponent<ExitSplashBehaviour>().GoToSteam);
+		Btn("StoreButton", splash, "Store page", exit.GoToSteam, menu, 0, 0);
 		Btn("QuitButton", splash, "Quit", menu.QuitGame, menu, 0, -40);
 		menu.ExitSplashPanel = splash.Off();
 
 		menu.MenuTooltip = Tooltip("MenuTooltip", canvas);
-		menu.HUDTooltip = hudTooltip;
+		menu.HUDTooltip = hud.transform.Find("HUDTooltip").gameObject;
 
 		GameObject events = Obj("EventSystem");
 		events.AddComponent<EventSystem>();
 	}
-
-	private static GameObject hudTooltip;
 
 	private static void BuildStatistics(GameObject canvas, MainMenu menu)
 	{

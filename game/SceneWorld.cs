@@ -53,12 +53,10 @@ public static partial class Scene
 		icons.icon_rage = Spr("icon_rage");
 		PrefabsHelper prefabs = helpers.Add<PrefabsHelper>();
 
-		GameObject dust = Prefab(Obj("Dust"));
-		dust.Look("dust");
-		dust.Add<DieOnTime>().time = 0.5f;
-		GameObject smallSplash = Splash("SmallSplash");
-		GameObject bigSplash = Splash("BigSplash");
-		GameObject splatter = Splash("Splatter");
+		dust = Effect("Dust", 0.5f);
+		smallSplash = Splash("SmallSplash");
+		bigSplash = Splash("BigSplash");
+		splatter = Splash("Splatter");
 
 		GameObject healthBar = Prefab(Obj("HealthBar"));
 		healthBar.Add<HealthBarBehaviour>();
@@ -68,10 +66,7 @@ public static partial class Scene
 		GameObject activator = Prefab(Obj("EnemyActivator").Tagged("EnemyActivator"));
 		activator.Circle(0.3f, true);
 		prefabs.enemyActivator = activator;
-		GameObject stun = Prefab(Obj("StunAnimation"));
-		stun.Look("stun_stars");
-		stun.Add<DieOnTime>();
-		prefabs.stunAnimation = stun;
+		prefabs.stunAnimation = Effect("StunAnimation", 0, "stun_stars");
 		GameObject bag = Prefab(Obj("Bag").Tagged("Bag"));
 		bag.Look("bag");
 		bag.Circle(0.3f, true);
@@ -83,7 +78,7 @@ public static partial class Scene
 		wall.Look("tiles1_wall");
 		wall.Circle(0.55f, false);
 		LevelObjectBehaviour tiles = wall.Add<LevelObjectBehaviour>();
-		tiles.tileSets = Sprs("tiles", 5, 1);
+		tiles.tileSets = new Sprite[5];
 		for (int i = 0; i < tiles.tileSets.Length; i++)
 			tiles.tileSets[i] = Spr("tiles" + (i + 1) + "_wall");
 		generator.wallPrefab = wall;
@@ -100,22 +95,20 @@ public static partial class Scene
 		generator.collectiblePrefab = collectible;
 
 		GameObject[] mains = { Sword(), Axe(), Dagger(), Hammer(), Plunger() };
-		GameObject stone = Stone("Stone", false);
-		GameObject[] secondaries = { Stone("Bow", true), Stone("Fireball", true), Crossbow() };
+		GameObject stone = Stone();
+		GameObject[] secondaries = { Bow(), Fireball(), Crossbow() };
 		generator.pickUpPrefabs = new GameObject[mains.Length + secondaries.Length];
 		for (int i = 0; i < mains.Length; i++)
 			generator.pickUpPrefabs[i] = mains[i].GetComponent<WeaponController>().pickUp;
 		for (int i = 0; i < secondaries.Length; i++)
 			generator.pickUpPrefabs[mains.Length + i] = secondaries[i].GetComponent<SecondaryWeaponController>().pickUp;
 
-		GameObject slash = Prefab(Obj("Slash"));
-		slash.Look("slash");
-		slash.Add<DieOnTime>().time = 0.3f;
+		slash = Effect("Slash", 0.3f);
 		generator.enemyPrefabs = new[] {
-			Enemy("Ghoul", "Warrior", 60, 40, 160, 8, 30, slash, dust, smallSplash, bigSplash, splatter, false),
-			Enemy("Imp", "Scout", 75, 30, 120, 6, 25, slash, dust, smallSplash, bigSplash, splatter, false),
-			Enemy("Orc", "Brute", 50, 60, 240, 12, 40, slash, dust, smallSplash, bigSplash, splatter, false),
-			Enemy("Dragon", "", 55, 80, 300, 12, 45, slash, dust, smallSplash, bigSplash, splatter, true)
+			Enemy<EnemyBehaviour>("Ghoul", "Warrior", 60, 40, 160, 8, 30).gameObject,
+			Enemy<EnemyBehaviour>("Imp", "Scout", 75, 30, 120, 6, 25).gameObject,
+			Enemy<EnemyBehaviour>("Orc", "Brute", 50, 60, 240, 12, 40).gameObject,
+			Dragon()
 		};
 		generator.trapPrefabs = new[] {
 			Trap("Dart Trap", 10, 0.3f, 0.25f, 2, 0, 0, new Vector3(-0.8f, 0, 0), new Vector3(1.6f, 0, 0), 0.3f),
@@ -123,8 +116,20 @@ public static partial class Scene
 			Trap("Axe Trap", 30, 0.6f, 0.4f, 2, 150, 0.3f, new Vector3(-0.7f, 0.3f, 0), new Vector3(1.4f, 0, 0), 0.3f),
 			Trap("Spikes Trap", 15, 0.5f, 0.3f, 1.5f, 0, 0, new Vector3(0, -0.2f, 0), new Vector3(0, 0.2f, 0), 0.45f)
 		};
-		generator.playerPrefab = Player(mains[0], stone, dust, smallSplash, bigSplash, splatter);
+		generator.playerPrefab = Player(mains[0], stone);
 		return advice;
+	}
+
+	// The effect prefabs that the player and the enemies share.
+	private static GameObject dust, smallSplash, bigSplash, splatter, slash;
+
+	// A short-lived effect; its time may be set later by the script that spawns it.
+	private static GameObject Effect(string name, float time, string sprite = null)
+	{
+		GameObject effect = Prefab(Obj(name));
+		effect.Look(sprite ?? name.ToLowerInvariant());
+		effect.Add<DieOnTime>().time = time;
+		return effect;
 	}
 
 	private static GameObject Splash(string name)
@@ -135,7 +140,7 @@ public static partial class Scene
 		return splash;
 	}
 
-	private static void Spawners(GameObject go, GameObject dust, GameObject smallSplash, GameObject bigSplash, GameObject splatter)
+	private static void Spawners(GameObject go)
 	{
 		go.Add<DustSpawner>().dust = dust;
 		SplashSpawner splashes = go.Add<SplashSpawner>();
@@ -144,14 +149,14 @@ public static partial class Scene
 		splashes.splatter = splatter;
 	}
 
-	private static GameObject Player(GameObject sword, GameObject stone, GameObject dust, GameObject smallSplash, GameObject bigSplash, GameObject splatter)
+	private static GameObject Player(GameObject sword, GameObject stone)
 	{
 		GameObject player = Prefab(Obj("Player").Tagged("Player", 12));
 		player.Look("player_body");
 		player.Circle(0.3f, false);
 		player.Add<Rigidbody2D>();
 		player.Sound();
-		Spawners(player, dust, smallSplash, bigSplash, splatter);
+		Spawners(player);
 		GameObject head = Obj("PlayerHead", player, 0, 0.25f);
 		head.Look("player_head");
 		Obj("Helmet", head).Look("player_helmet");
@@ -216,7 +221,6 @@ public static partial class Scene
 		controller.displayName = name;
 		controller.grades = grades;
 		controller.attackDuration = attackDuration;
-		controller.rotationSpeed = 10;
 		controller.sheathedObject = Sheath(name, grades.Length);
 		controller.pickUp = PickUp(name, root, false);
 		return controller;
@@ -276,10 +280,7 @@ public static partial class Scene
 		Obj("CrackPivot", weapon, 1.1f, 0);
 		// The blast around the crack hits like the hammer itself, at the halved damage.
 		Obj("AOECollider", weapon, 1.1f, 0).Tagged("PlayerWeapon").Circle(1, true);
-		GameObject crack = Prefab(Obj("Crack").Tagged("Splash"));
-		crack.Look("crack");
-		crack.Add<SplashBehaviour>();
-		hammer.crackObject = crack;
+		hammer.crackObject = Splash("Crack");
 		// The dust cloud of the smash chokes whoever walks into it, the player included.
 		GameObject cloud = Prefab(Obj("DustCloud").Tagged("AOE"));
 		cloud.Look("dust_cloud");
@@ -315,7 +316,7 @@ public static partial class Scene
 		return projectile;
 	}
 
-	private static void Secondary(SecondaryWeaponController weapon, string name, float damage, float throwBack, float speed, float charge, float reload, bool needsAmmo, int ammo, string ammoName, bool rechargeable, float stun)
+	private static void Secondary(SecondaryWeaponController weapon, string name, float damage, float throwBack, float speed, float charge, float reload, int ammo, string ammoName, bool rechargeable, float stun)
 	{
 		weapon.displayName = name;
 		weapon.sheathedObject = Sheath(name, 1);
@@ -323,59 +324,62 @@ public static partial class Scene
 		weapon.damage = damage;
 		weapon.throwBack = throwBack;
 		weapon.speed = speed;
-		weapon.rotationSpeed = 10;
 		weapon.chargeDuration = charge;
 		weapon.minChargeDuration = 0.15f;
 		weapon.attackDuration = 0.3f;
 		weapon.reloadDuration = reload;
 		weapon.projectile = Projectile(name, stun);
-		weapon.isNeedAmmo = needsAmmo;
+		weapon.isNeedAmmo = ammo > 0;
 		weapon.currentAmmo = ammo;
 		weapon.maxAmmo = ammo;
 		weapon.ammoName = ammoName;
 		weapon.isRechargable = rechargeable;
-		if (needsAmmo)
+		if (weapon.isNeedAmmo)
 			weapon.pickUp = PickUp(name, weapon.gameObject, true);
 	}
 
 	// The stone (the backup, with no ammo to run out of), the bow and the fireball: thrown from a
 	// hand with its ammo.
-	private static GameObject Stone(string name, bool needsAmmo)
+	private static T Thrown<T>(string name) where T : StoneWeaponController
 	{
 		GameObject root = Prefab(Obj(name));
 		root.Sound(name.ToLowerInvariant() + "_throw");
 		GameObject hand = Obj("Hand", root, 0.3f, 0);
 		hand.Look("hand");
-		GameObject ammo = Obj("Ammo", hand);
-		ammo.Look(name.ToLowerInvariant() + "_ammo");
-		StoneWeaponController weapon;
-		if (name == "Bow")
-		{
-			BowWeaponController bow = root.Add<BowWeaponController>();
-			GameObject bowSprite = Obj("Bow", Obj("Hand2", root, 0.4f, 0));
-			bowSprite.Look("bow");
-			bow.sprite = Spr("bow");
-			bow.sprite1 = Spr("bow_drawn");
-			bow.sprite2 = Spr("bow_full");
-			Secondary(bow, name, 15, 0.2f, 16, 0.8f, 0.4f, true, 12, "arrow", true, 0);
-			weapon = bow;
-		}
-		else if (name == "Fireball")
-		{
-			weapon = root.Add<FireballWeaponController>();
-			ammo.Add<Animator>();
-			Obj("Fire", ammo).Look("fire");
-			Secondary(weapon, name, 30, 0.5f, 10, 1, 0.6f, true, 5, "fireball", false, 0);
-		}
-		else
-		{
-			weapon = root.Add<StoneWeaponController>();
-			Secondary(weapon, name, 5, 0.3f, 12, 0.6f, 0.3f, false, 0, "stone", false, 0.5f);
-		}
+		Obj("Ammo", hand).Look(name.ToLowerInvariant() + "_ammo");
+		T weapon = root.Add<T>();
 		weapon.restPosition = 0.3f;
 		weapon.chargePosition = -0.1f;
 		weapon.utmostPosition = 0.6f;
-		return root;
+		return weapon;
+	}
+
+	private static GameObject Stone()
+	{
+		StoneWeaponController stone = Thrown<StoneWeaponController>("Stone");
+		Secondary(stone, "Stone", 5, 0.3f, 12, 0.6f, 0.3f, 0, "stone", false, 0.5f);
+		return stone.gameObject;
+	}
+
+	private static GameObject Bow()
+	{
+		BowWeaponController bow = Thrown<BowWeaponController>("Bow");
+		Obj("Bow", Obj("Hand2", bow.gameObject, 0.4f, 0)).Look("bow");
+		bow.sprite = Spr("bow");
+		bow.sprite1 = Spr("bow_drawn");
+		bow.sprite2 = Spr("bow_full");
+		Secondary(bow, "Bow", 15, 0.2f, 16, 0.8f, 0.4f, 12, "arrow", true, 0);
+		return bow.gameObject;
+	}
+
+	private static GameObject Fireball()
+	{
+		FireballWeaponController fireball = Thrown<FireballWeaponController>("Fireball");
+		GameObject ammo = fireball.transform.Find("Hand/Ammo").gameObject;
+		ammo.Add<Animator>();
+		Obj("Fire", ammo).Look("fire");
+		Secondary(fireball, "Fireball", 30, 0.5f, 10, 1, 0.6f, 5, "fireball", false, 0);
+		return fireball.gameObject;
 	}
 
 	private static GameObject Crossbow()
@@ -386,7 +390,7 @@ public static partial class Scene
 		Obj("Ammo", root, 0.7f, 0).Look("bolt");
 		CrossbowWeaponController crossbow = root.Add<CrossbowWeaponController>();
 		crossbow.reloadSound = Clip("crossbow_reload");
-		Secondary(crossbow, "Crossbow", 25, 0.4f, 20, 0.5f, 1, true, 8, "bolt", true, 1);
+		Secondary(crossbow, "Crossbow", 25, 0.4f, 20, 0.5f, 1, 8, "bolt", true, 1);
 		// The crossbow launches a bolt on every step of its attack: one step, one bolt.
 		crossbow.attackDuration = 0;
 		return root;
@@ -394,22 +398,21 @@ public static partial class Scene
 
 	// ---- Enemies ----
 
-	private static GameObject Enemy(string name, string className, float speed, float health1, float health20, float damage1, float damage20, GameObject slash, GameObject dust, GameObject smallSplash, GameObject bigSplash, GameObject splatter, bool dragon)
+	private static T Enemy<T>(string name, string className, float speed, float health1, float health20, float damage1, float damage20) where T : EnemyBehaviour
 	{
+		string look = name.ToLowerInvariant();
 		GameObject enemy = Prefab(Obj(name).Tagged("Enemy"));
-		enemy.Look(name.ToLowerInvariant() + "_body");
+		enemy.Look(look + "_body");
 		enemy.Circle(0.35f, false);
 		enemy.Add<Rigidbody2D>();
-		enemy.Sound(name.ToLowerInvariant() + "_death");
+		enemy.Sound(look + "_death");
 		enemy.Add<Animator>();
-		Spawners(enemy, dust, smallSplash, bigSplash, splatter);
+		Spawners(enemy);
 		GameObject head = Obj("EnemyHead", enemy, 0, 0.2f);
-		head.Look(name.ToLowerInvariant() + "_head");
-		Obj("EnemyEyes", head).Look(name.ToLowerInvariant() + "_eyes");
+		head.Look(look + "_head");
+		Obj("EnemyEyes", head).Look(look + "_eyes");
 		Obj("BagSpawn", Obj("BagPivot", head, 0.3f, 0)).Look("carried_bag");
-		if (dragon)
-			Obj("Wings", head).Add<Animator>();
-		Obj("StatusIcon", enemy, 0, 0.7f).Look("status_none").sprite = null;
+		Obj("StatusIcon", enemy, 0, 0.7f).Add<SpriteRenderer>();
 		Obj("shadow", enemy, 0, -0.3f).Look("shadow");
 		foreach (string side in new[] { "LeftClawPivot", "RightClawPivot" })
 		{
@@ -423,11 +426,11 @@ public static partial class Scene
 			Obj("AttackPosition", claw, 1, 0);
 		}
 
-		EnemyBehaviour behaviour = dragon ? enemy.Add<DragonBehaviour>() : enemy.Add<EnemyBehaviour>();
+		T behaviour = enemy.Add<T>();
 		behaviour.displayName = name;
 		behaviour.className = className;
-		behaviour.portrait = Spr("portrait_" + name.ToLowerInvariant());
-		behaviour.flavourLines = new[] { "The " + name.ToLowerInvariant() + " grins over your bucket.", "Another knight for the pile." };
+		behaviour.portrait = Spr("portrait_" + look);
+		behaviour.flavourLines = new[] { "The " + look + " grins over your bucket.", "Another knight for the pile." };
 		behaviour.speed = speed;
 		behaviour.maxHealthAtLevel1 = health1;
 		behaviour.maxHealthAtLevel20 = health20;
@@ -439,32 +442,36 @@ public static partial class Scene
 		behaviour.chargeDurationAtLevel20 = 0.3f;
 		behaviour.attackDuration = 0.3f;
 		behaviour.attackDistance = 1.5f;
-		behaviour.attackSounds = new[] { Clip(name.ToLowerInvariant() + "_attack") };
+		behaviour.attackSounds = new[] { Clip(look + "_attack") };
 		behaviour.slash = slash;
-		behaviour.deadSprite = Spr(name.ToLowerInvariant() + "_dead");
-		if (behaviour is DragonBehaviour d)
-		{
-			d.rageTreshold = 0.3f;
-			d.rageDmgBonus = 1.5f;
-			d.throwbackChance = 30;
-			d.throwbackSpeed = 150;
-			d.throwbackDuration = 0.2f;
-			d.slowdownChance = 30;
-			d.slowdownPenalty = 0.4f;
-			d.slowdownDuration = 2;
-			d.woundChance = 30;
-			d.woundDamage = 5;
-			d.woundDuration = 4;
-			d.woundInterval = 1;
-			d.acidBurnChance = 30;
-			d.acidBurnDamage = 4;
-			d.acidBurnDuration = 4;
-			d.acidBurnInterval = 1;
-			d.regenDelay = 3;
-			d.regenPeriod = 1;
-			d.healthPercentPerRegen = 0.05f;
-		}
-		return enemy;
+		behaviour.deadSprite = Spr(look + "_dead");
+		return behaviour;
+	}
+
+	private static GameObject Dragon()
+	{
+		DragonBehaviour d = Enemy<DragonBehaviour>("Dragon", "", 55, 80, 300, 12, 45);
+		Obj("Wings", d.transform.Find("EnemyHead")).Add<Animator>();
+		d.rageTreshold = 0.3f;
+		d.rageDmgBonus = 1.5f;
+		d.throwbackChance = 30;
+		d.throwbackSpeed = 150;
+		d.throwbackDuration = 0.2f;
+		d.slowdownChance = 30;
+		d.slowdownPenalty = 0.4f;
+		d.slowdownDuration = 2;
+		d.woundChance = 30;
+		d.woundDamage = 5;
+		d.woundDuration = 4;
+		d.woundInterval = 1;
+		d.acidBurnChance = 30;
+		d.acidBurnDamage = 4;
+		d.acidBurnDuration = 4;
+		d.acidBurnInterval = 1;
+		d.regenDelay = 3;
+		d.regenPeriod = 1;
+		d.healthPercentPerRegen = 0.05f;
+		return d.gameObject;
 	}
 
 	private static GameObject Trap(string name, float damage, float wait, float launch, float recharge, float throwbackSpeed, float throwbackDuration, Vector3 rest, Vector3 offset, float bladeRadius)
@@ -472,8 +479,7 @@ public static partial class Scene
 		GameObject trap = Prefab(Obj(name));
 		trap.Look(name.ToLowerInvariant().Replace(' ', '_'));
 		trap.Circle(0.8f, true);
-		AudioSource sound = trap.Sound();
-		sound.volume = 0.6f;
+		trap.Sound(null, 0.6f);
 		GameObject blade = Obj("Blade", trap, rest.x, rest.y).Tagged("Trap");
 		blade.Look(name.ToLowerInvariant().Replace(' ', '_') + "_blade");
 		blade.Circle(bladeRadius, true);

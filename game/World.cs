@@ -68,11 +68,11 @@ public static class World
 	// b bag, w weapon pick-up, * collectible, ^ trap.
 	private static void Map(StringBuilder s, PlayerController player)
 	{
-		Dictionary<Vector2Int, char> cells = new Dictionary<Vector2Int, char>();
+		Dictionary<(int, int), char> cells = new Dictionary<(int, int), char>();
 		int minX = int.MaxValue, minY = int.MaxValue, maxX = int.MinValue, maxY = int.MinValue;
 		foreach (LevelObjectBehaviour wall in Object.FindObjectsOfType<LevelObjectBehaviour>())
 		{
-			Vector2Int c = Cell(wall.transform.position);
+			(int x, int y) c = Cell(wall.transform.position);
 			cells[c] = '#';
 			minX = Mathf.Min(minX, c.x); maxX = Mathf.Max(maxX, c.x); minY = Mathf.Min(minY, c.y); maxY = Mathf.Max(maxY, c.y);
 		}
@@ -97,24 +97,13 @@ public static class World
 		{
 			StringBuilder row = new StringBuilder();
 			for (int x = minX; x <= maxX; x++)
-				row.Append(cells.TryGetValue(new Vector2Int(x, y), out char ch) ? ch : '.');
+				row.Append(cells.TryGetValue((x, y), out char ch) ? ch : '.');
 			s.AppendLine(row.ToString());
 		}
 	}
 
-	private struct Vector2Int
+	private static (int x, int y) Cell(Vector3 p)
 	{
-		public int x, y;
-
-		public Vector2Int(int x, int y)
-		{
-			this.x = x;
-			this.y = y;
-		}
-	}
-
-	private static Vector2Int Cell(Vector3 p)
-	{
-		return new Vector2Int(Mathf.FloorToInt(p.x), Mathf.FloorToInt(p.y));
+		return (Mathf.FloorToInt(p.x), Mathf.FloorToInt(p.y));
 	}
 }

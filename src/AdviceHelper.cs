@@ -27,11 +27,6 @@ public class AdviceHelper : Singleton<AdviceHelper>
 	const string prefsKey = "AdvicesShown";
 	bool isLoaded;
 
-	void Start ()
-	{
-		Load ();
-	}
-
 	// Tips wait in line: one shows at a time, none during the pause or while the HUD is hidden.
 	public void ShowAdvice (string key)
 	{

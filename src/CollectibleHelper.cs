@@ -13,11 +13,6 @@ public class CollectibleHelper : Singleton<CollectibleHelper>
 	const string prefsKey = "CollectiblesUnlocked";
 	bool isLoaded;
 
-	void Start ()
-	{
-		Load ();
-	}
-
 	public int GetNumberOfLocked ()
 	{
 		return collectibles.Length - GetNumberOfUnlocked ();

@@ -32,7 +32,7 @@ public class DustSpawner : MonoBehaviour
 
 	void FixedUpdate ()
 	{
-		// One puff every 1 / dps seconds: 8 puffs per second give one every 0.16 s.
+		// One puff every 1 / dps seconds at the most: 8 puffs per second give one every 0.125 s.
 		if (dps > 0 && Time.time - lastSpawnTS >= 1 / dps) {
 			GameObject puff = Instantiate (dust, transform.position + new Vector3 (0, feetOffset, 0), Quaternion.identity) as GameObject;
 			puff.transform.SetParent (GameObject.Find ("TemporaryObjects").transform);

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,18 +11,12 @@ public class EnemyTests : TestGame
 		get { return Player.transform.position; }
 	}
 
-	static EnemyBehaviour Enemy(string name)
-	{
-		return GameObject.FindGameObjectsWithTag("Enemy").Select(g => g.GetComponent<EnemyBehaviour>()).First(e => e.displayName == name);
-	}
-
 	// Clears the level's traps and parks the enemies far outside the room.
 	static void Park()
 	{
-		foreach (TrapBehaviour t in Object.FindObjectsOfType<TrapBehaviour>())
-			Object.Destroy(t.gameObject);
+		DestroyAll<TrapBehaviour>();
 		int k = 0;
-		foreach (GameObject e in GameObject.FindGameObjectsWithTag("Enemy"))
+		foreach (EnemyBehaviour e in Enemies)
 			e.transform.position = new Vector3(100 + 5 * k++, 100, 0);
 	}
 
@@ -36,38 +29,12 @@ public class EnemyTests : TestGame
 		return enemy;
 	}
 
-	static float Hp(EnemyBehaviour e)
-	{
-		return e.GetComponentInChildren<HealthBarBehaviour>(true).current;
-	}
-
-	static T Spawn<T>(GameObject prefab, Vector3 at) where T : Component
-	{
-		return ((GameObject)Object.Instantiate(prefab, at, Quaternion.identity)).GetComponent<T>();
-	}
-
-	static GameObject[] Traps
-	{
-		get { return Singleton<LevelGenerator>.Instance.trapPrefabs; }
-	}
-
-	void Until(Func<bool> done, float seconds)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.02f)
-			Do("wait 0.02");
-	}
-
-	void Aim(Vector3 at)
-	{
-		Do(string.Format(CultureInfo.InvariantCulture, "aim {0} {1}", at.x, at.y));
-	}
-
 	// Kills the enemies in this order (the last one earns the most), then walks into the portal.
 	void FinishLevel(params string[] order)
 	{
 		foreach (string name in order)
 			Enemy(name).GetDamage(1000, 0);
-		Singleton<PortalBehaviour>.Instance.transform.position = P + Vector3.up;
+		Portal.transform.position = P + Vector3.up;
 		Do("wait 0.1", "hold W 0.3", "wait 4");
 	}
 
@@ -93,8 +60,7 @@ public class EnemyTests : TestGame
 	public void WallsBlockSightAndWayOfTheSearchThenTheEnemyWandersBetweenWaypoints()
 	{
 		StartRun();
-		foreach (LevelObjectBehaviour inner in Object.FindObjectsOfType<LevelObjectBehaviour>().Where(w => Mathf.Abs(w.transform.position.x) < 8 && Mathf.Abs(w.transform.position.y) < 5))
-			Object.Destroy(inner.gameObject);
+		ClearInnerWalls();
 		EnemyBehaviour imp = Alone("Imp", 0, 4);
 		GameObject wall = Spawn<Transform>(Singleton<LevelGenerator>.Instance.wallPrefab, P + Vector3.up).gameObject;
 		Spawn<Transform>(wall, P + new Vector3(1, 1, 0));
@@ -104,8 +70,13 @@ public class EnemyTests : TestGame
 		Do("wait 0.1");
 		Assert.True(imp.isPlayerSeen);
 		wall.SetActive(true);
+		// Waits (at most 2 s) until the imp stands still for a frame.
 		Vector3 stuck = Vector3.zero;
-		Until(() => stuck == (stuck = imp.transform.position), 2);
+		for (int frame = 0; frame < 100 && imp.transform.position != stuck; frame++)
+		{
+			stuck = imp.transform.position;
+			Do("wait 0.02");
+		}
 		Assert.False(imp.isPlayerSeen);
 		Assert.InRange(stuck.y - wall.transform.position.y, 0.7f, 0.95f);
 		Do("wait 1.5");
@@ -128,14 +99,13 @@ public class EnemyTests : TestGame
 		EnemyBehaviour ghoul = Alone("Ghoul", 0, 4);
 		Aim(ghoul.transform.position);
 		Do("hold Mouse1 0.5");
-		Transform head = ghoul.transform.Find("EnemyHead");
-		Until(() => head.GetComponentInChildren<DieOnTime>() != null, 1);
+		Until(() => Stun(ghoul) != null, 1);
 		Vector3 at = ghoul.transform.position;
 		Do("wait 0.4");
-		Assert.NotNull(head.GetComponentInChildren<DieOnTime>());
+		Assert.NotNull(Stun(ghoul));
 		Assert.Equal(at, ghoul.transform.position);
 		Do("wait 0.2");
-		Assert.Null(head.GetComponentInChildren<DieOnTime>());
+		Assert.Null(Stun(ghoul));
 		Do("wait 0.1");
 		Assert.NotEqual(at, ghoul.transform.position);
 	}
@@ -275,9 +245,9 @@ public class EnemyTests : TestGame
 		}
 		StartRun();
 		Func<EnemyBehaviour, bool> carries = e => e.transform.Find("EnemyHead/BagPivot").gameObject.activeSelf;
-		Assert.DoesNotContain(GameObject.FindGameObjectsWithTag("Enemy"), e => carries(e.GetComponent<EnemyBehaviour>()));
+		Assert.DoesNotContain(Enemies, e => carries(e));
 		FinishLevel("Imp", "Orc", "Dragon", "Ghoul");
-		EnemyBehaviour carrier = GameObject.FindGameObjectsWithTag("Enemy").Select(e => e.GetComponent<EnemyBehaviour>()).First(carries);
+		EnemyBehaviour carrier = Enemies.First(carries);
 		Alone(carrier.displayName, 0, 1.5f).GetDamage(1000, 0);
 		Do("wait 0.1");
 		Assert.Single(GameObject.FindGameObjectsWithTag("Bag"));

@@ -1,25 +1,9 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class FlowTests : TestGame
 {
-	static PortalBehaviour Portal => Singleton<PortalBehaviour>.Instance;
-	static ProgressionHelper Progress => Singleton<ProgressionHelper>.Instance;
-
-	static GameObject[] Enemies => GameObject.FindGameObjectsWithTag("Enemy");
-
-	static string Text(string name) => GameObject.Find(name).GetComponent<Text>().text;
-
-	static string Music => Singleton<AmbientMusicPlayer>.Instance.GetComponent<AudioSource>().clip.name;
-
-	static void KillAll()
-	{
-		foreach (GameObject enemy in Enemies)
-			enemy.GetComponent<EnemyBehaviour>().GetDamage(10000, 0);
-	}
-
 	void EnterPortal()
 	{
 		Player.transform.position = Portal.transform.position;
@@ -37,7 +21,7 @@ public class FlowTests : TestGame
 	public void KillingEveryEnemyOpensThePortalToTheNextLevel()
 	{
 		StartRun();
-		EnemyBehaviour[] enemies = Enemies.Select(e => e.GetComponent<EnemyBehaviour>()).ToArray();
+		EnemyBehaviour[] enemies = Enemies;
 		foreach (EnemyBehaviour enemy in enemies.Skip(1))
 			enemy.GetDamage(10000, 0);
 		Assert.False(Portal.isActive);
@@ -84,7 +68,7 @@ public class FlowTests : TestGame
 		Assert.True(Logged("You've unlocked Squire!"));
 		Assert.Equal("Stage I", Text("StageCompletedNumber"));
 		Do("wait 6.2");
-		Assert.Equal("music_stage2", Music);
+		Assert.Equal("music_stage2", Music.clip.name);
 		Assert.Equal(1, Singleton<StageHelper>.Instance.GetCurrentStageNumber());
 		Assert.All(Object.FindObjectsOfType<LevelObjectBehaviour>(), w => Assert.Equal("tiles2_wall", w.GetComponent<SpriteRenderer>().sprite.name));
 		Assert.False(GameObject.Find("Sunlight"));
@@ -106,7 +90,7 @@ public class FlowTests : TestGame
 		Player.transform.position = collectible.transform.position;
 		Do("wait 0.1");
 		Assert.False(collectible);
-		Assert.Equal(collectible.collectible.name, Singleton<CollectibleHelper>.Instance.GetUnlocked().Single().name);
+		Assert.Equal(collectible.collectible.name, Collectibles.GetUnlocked().Single().name);
 		FinishLevel(4);
 		Do("wait 2.2");
 		Assert.True(Shown("CollectibleBonus"));
@@ -115,9 +99,8 @@ public class FlowTests : TestGame
 	[Fact]
 	public void NoCollectibleLevelWhenAllAreUnlocked()
 	{
-		CollectibleHelper helper = Singleton<CollectibleHelper>.Instance;
-		foreach (Collectible c in helper.collectibles)
-			helper.Unlock(c);
+		foreach (Collectible c in Collectibles.collectibles)
+			Collectibles.Unlock(c);
 		StartRun();
 		FinishLevel(3);
 		Do("wait 3.2");
@@ -135,7 +118,7 @@ public class FlowTests : TestGame
 		Do("wait 2.5");
 		Assert.False(Game.isEnteringTheVault);
 		Assert.Equal(4, Enemies.Length);
-		Assert.Equal("music_start", Music);
+		Assert.Equal("music_start", Music.clip.name);
 		Assert.NotNull(GameObject.Find("HUDCanvas"));
 		Assert.False(Game.isControlDisabled());
 	}
@@ -145,35 +128,31 @@ public class FlowTests : TestGame
 	{
 		StartRun();
 		Game.expForThisRun = 300;
-		Player.Damage(1000, "Orc");
-		Do("wait 0.5");
+		Die("Orc");
 		Assert.True(Shown("GameOver"));
 		Assert.Equal("Killed by\nOrc.", Text("KillerText"));
-		Assert.Equal("portrait_orc", GameObject.Find("KillerPortrait").GetComponent<Image>().sprite.name);
+		Assert.Equal("portrait_orc", Sprite("KillerPortrait"));
 		Assert.StartsWith("\"", Text("FlavourText"));
 		Assert.Equal("Squire", GameObject.Find("SealsBlock1").GetComponentInChildren<ShowTooltip>().text);
 		Assert.Equal("Levels completed: 0", Text("LevelScore"));
 		Assert.Equal("Spent time: 2 s", Text("TimeScore"));
 		Assert.Contains("Killed by :Orc", PlayerPrefs.GetString("Statistics"));
-		Assert.Equal("music_game_over", Music);
+		Assert.Equal("music_game_over", Music.clip.name);
 	}
 
 	[Fact]
 	public void GameOverByATrapOrByThePlayersOwnDustCloud()
 	{
 		StartRun();
-		LevelGenerator generator = Singleton<LevelGenerator>.Instance;
-		Player.Damage(1000, generator.trapPrefabs[1].GetComponent<TrapBehaviour>().displayName);
-		Do("wait 0.5");
-		Assert.Equal("portrait_spear_trap", GameObject.Find("KillerPortrait").GetComponent<Image>().sprite.name);
+		Die(Traps[1].GetComponent<TrapBehaviour>().displayName);
+		Assert.Equal("portrait_spear_trap", Sprite("KillerPortrait"));
 		Assert.Equal("\"It was waiting behind the wall all along.\"", Text("FlavourText"));
 		Do("click RestartButton", "wait 2.5");
-		GameObject hammer = generator.pickUpPrefabs.Select(p => p.GetComponent<WeaponPickUpBehaviour>().weapon).Single(w => w.GetComponent<HammerWeaponController>());
 		Player.health = 1;
-		Object.Instantiate(hammer.GetComponent<HammerWeaponController>().dustCloudObject, Player.transform.position, Quaternion.identity);
+		Spawn<Transform>(Weapon(3).GetComponent<HammerWeaponController>().dustCloudObject, Player.transform.position);
 		Do("wait 0.5");
 		Assert.Equal("Killed by\nSir Bucket.", Text("KillerText"));
-		Assert.Equal("portrait_sir_bucket", GameObject.Find("KillerPortrait").GetComponent<Image>().sprite.name);
+		Assert.Equal("portrait_sir_bucket", Sprite("KillerPortrait"));
 	}
 
 	[Fact]
@@ -187,7 +166,7 @@ public class FlowTests : TestGame
 		Assert.True(Shown("GameFinish"));
 		Assert.False(Shown("GameOver"));
 		Assert.Equal(140, Progress.save.exp);
-		Assert.Equal("music_game_finish", Music);
+		Assert.Equal("music_game_finish", Music.clip.name);
 		Assert.Contains("Levels completed", PlayerPrefs.GetString("Statistics"));
 		Do("wait 3");
 		Assert.Equal(140, Progress.save.exp);

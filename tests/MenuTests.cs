@@ -5,17 +5,7 @@ using Xunit;
 
 public class MenuTests : TestGame
 {
-	static GameObject Get(string path)
-	{
-		string[] names = path.Split('/');
-		GameObject go = Engine.SceneObjects().Last(o => o.name == names[0]);
-		return names.Length == 1 ? go : go.transform.Find(path.Substring(names[0].Length + 1)).gameObject;
-	}
-
-	static string Text(string path) => Get(path).GetComponent<Text>().text;
 	static ShowTooltip Tip(string path) => Get(path).GetComponent<ShowTooltip>();
-	static AudioSource Music => Singleton<AmbientMusicPlayer>.Instance.GetComponent<AudioSource>();
-	static string Selected => Object.FindObjectOfType<UnityEngine.EventSystems.EventSystem>().currentSelectedGameObject.name;
 
 	[Fact]
 	public void StartGameShowsTheTutorialThenTheFirstLevel()
@@ -42,7 +32,7 @@ public class MenuTests : TestGame
 		StartRun();
 		Do("press Escape", "click MainMenuButton", "click StartGameButton");
 		Assert.True(Shown("StartMenuPanel"));
-		Singleton<ProgressionHelper>.Instance.save.level = 4;
+		Progress.save.level = 4;
 		Do("wait 0.1", "click StartGameButton");
 		Assert.False(Shown("TutorialPanel"));
 		Assert.False(Shown("StartMenuPanel"));
@@ -64,22 +54,22 @@ public class MenuTests : TestGame
 	[Fact]
 	public void VaultShowsTheUnlockedCollectiblesAndItsPortalStartsARun()
 	{
-		CollectibleHelper helper = Singleton<CollectibleHelper>.Instance;
-		helper.Unlock(helper.collectibles[2]);
+		Collectibles.Unlock(Collectibles.collectibles[2]);
 		Do("click VaultButton", "wait 2.5");
-		Assert.True(Logged("Vault generated: ") && Logged(", 1 collectibles"));
-		Assert.True(Singleton<PortalBehaviour>.Instance.isActive);
+		Assert.True(Logged("Vault generated: "));
+		Assert.True(Logged(", 1 collectibles"));
+		Assert.True(Portal.isActive);
 		Assert.False(Shown("HUDCanvas"));
 		Vector3 exhibit = Object.FindObjectOfType<CollectibleBehaviour>().transform.position;
 		Player.transform.position = exhibit + new Vector3(-1, 0, 0);
 		Do("hold D 0.2");
 		Assert.True(Shown("VaultPanel"));
-		Assert.Equal(helper.collectibles[2].name, Text("VaultPanel/CollectibleText"));
-		Assert.Equal(helper.collectibles[2].flavorText, Text("VaultPanel/CollectibleDescr"));
-		Assert.Equal("collectible_3", Get("VaultPanel/CollectibleImage").GetComponent<Image>().sprite.name);
+		Assert.Equal(Collectibles.collectibles[2].name, Text("VaultPanel/CollectibleText"));
+		Assert.Equal(Collectibles.collectibles[2].flavorText, Text("VaultPanel/CollectibleDescr"));
+		Assert.Equal("collectible_3", Sprite("VaultPanel/CollectibleImage"));
 		Do("wait 0.6", "press Space");
 		Assert.False(Shown("VaultPanel"));
-		Player.transform.position = Singleton<PortalBehaviour>.Instance.transform.position + new Vector3(-1, 0, 0);
+		Player.transform.position = Portal.transform.position + new Vector3(-1, 0, 0);
 		Log.Clear();
 		Do("hold D 0.2", "wait 3");
 		Assert.True(Logged("Level generated"));
@@ -90,7 +80,7 @@ public class MenuTests : TestGame
 	[Fact]
 	public void VaultPanelHidesOnMoveOnlyAfterItsMinimalTimeAndEscapeLeavesTheVault()
 	{
-		Singleton<CollectibleHelper>.Instance.Unlock(Singleton<CollectibleHelper>.Instance.collectibles[0]);
+		Collectibles.Unlock(Collectibles.collectibles[0]);
 		Do("click VaultButton", "wait 2.5");
 		Vector3 exhibit = Object.FindObjectOfType<CollectibleBehaviour>().transform.position;
 		Player.transform.position = exhibit + new Vector3(-1, 0, 0);
@@ -107,12 +97,12 @@ public class MenuTests : TestGame
 	public void StatisticsShowsSealsAndMetricsAndResetWipesEverything()
 	{
 		StartRun();
-		Singleton<ProgressionHelper>.Instance.AddExp(300);
-		Singleton<CollectibleHelper>.Instance.Unlock(Singleton<CollectibleHelper>.Instance.collectibles[0]);
-		Singleton<StatisticsHelper>.Instance.Save(false);
+		Progress.AddExp(300);
+		Collectibles.Unlock(Collectibles.collectibles[0]);
+		Stats.Save(false);
 		Do("press Escape", "click MainMenuButton", "wait 0.1", "click StatisticsButton");
 		Assert.True(Shown("StatisticsPanel"));
-		Assert.Equal(Singleton<ProgressionHelper>.Instance.unlocksInfo[0].name, Tip("StatisticsPanel/SealsPanel/Seal1").text);
+		Assert.Equal(Progress.unlocksInfo[0].name, Tip("StatisticsPanel/SealsPanel/Seal1").text);
 		Assert.StartsWith("Earn ", Tip("StatisticsPanel/SealsPanel/Seal2").description);
 		Assert.Contains(Engine.SceneObjects(), o => o.name == "MetricLine(Clone)" && o.activeInHierarchy && o.GetComponentInChildren<Text>().text == "Runs started");
 		Do("press Escape");
@@ -122,9 +112,9 @@ public class MenuTests : TestGame
 		Assert.False(Shown("ResetButton"));
 		Do("click ReallyButton");
 		Assert.True(Shown("StartMenuPanel"));
-		Assert.Equal(1, Singleton<ProgressionHelper>.Instance.save.level);
-		Assert.Empty(Singleton<StatisticsHelper>.Instance.metrics);
-		Assert.Equal(0, Singleton<CollectibleHelper>.Instance.GetNumberOfUnlocked());
+		Assert.Equal(1, Progress.save.level);
+		Assert.Empty(Stats.metrics);
+		Assert.Equal(0, Collectibles.GetNumberOfUnlocked());
 		Log.Clear();
 		Do("wait 0.1");
 		StartRun();
@@ -134,13 +124,12 @@ public class MenuTests : TestGame
 	[Fact]
 	public void MetricsTableIsSortedWithTotalsForCountersAndBackCancelsAReset()
 	{
-		StatisticsHelper stats = Singleton<StatisticsHelper>.Instance;
-		stats.SetMetric("Run time", 30, 0);
-		stats.SetMetric("Enemies killed", 3, 0);
-		stats.SetMetric("Killed by :Ghoul", 1, 1);
-		stats.Save(false);
-		stats.SetMetric("Run time", 45.5f, 0);
-		stats.Save(false);
+		Stats.SetMetric("Run time", 30, 0);
+		Stats.SetMetric("Enemies killed", 3, 0);
+		Stats.SetMetric("Killed by :Ghoul", 1, 1);
+		Stats.Save(false);
+		Stats.SetMetric("Run time", 45.5f, 0);
+		Stats.Save(false);
 		Do("click StatisticsButton", "click ResetButton", "click BackButton", "click StatisticsButton");
 		string[] rows = Engine.SceneObjects().Where(o => o.name == "MetricLine(Clone)").Select(o => string.Join("|", o.GetComponentsInChildren<Text>().Select(t => t.text))).ToArray();
 		Assert.Equal(new[] { "Enemies killed|3|3.0|3", "Run time|45.5|37.8|45.5", "Killed by Ghoul|2||" }, rows);
@@ -157,7 +146,8 @@ public class MenuTests : TestGame
 		hourglass.Play();
 		Do("press Escape");
 		float time = Time.time;
-		Assert.True(Shown("PauseMenuPanel") && Shown("Billboard"));
+		Assert.True(Shown("PauseMenuPanel"));
+		Assert.True(Shown("Billboard"));
 		Assert.Equal("GameButton", Selected);
 		Assert.Equal("Locked", Tip("PauseMenuPanel/SealsPanel/Seal1").text);
 		Assert.StartsWith("Earn 300 more", Tip("PauseMenuPanel/SealsPanel/Seal1").description);
@@ -166,7 +156,8 @@ public class MenuTests : TestGame
 		Do("wait 1");
 		Assert.Equal(time, Time.time);
 		Do("press Escape", "wait 0.6");
-		Assert.False(Shown("PauseMenuPanel") || Shown("Billboard"));
+		Assert.False(Shown("PauseMenuPanel"));
+		Assert.False(Shown("Billboard"));
 		Assert.True(hourglass.isPlaying);
 		Assert.Equal(1f, Music.volume);
 		Assert.True(Time.time > time);
@@ -176,12 +167,12 @@ public class MenuTests : TestGame
 	public void PauseSealsNameTheUnlockedAndGameButtonResumes()
 	{
 		StartRun();
-		Singleton<ProgressionHelper>.Instance.AddExp(350);
+		Progress.AddExp(350);
 		Do("press Escape");
-		UnlockInfo first = Singleton<ProgressionHelper>.Instance.unlocksInfo[0];
+		UnlockInfo first = Progress.unlocksInfo[0];
 		Assert.Equal(first.name, Tip("PauseMenuPanel/SealsPanel/Seal1").text);
 		Assert.Equal(first.seal, Get("PauseMenuPanel/SealsPanel/Seal1").GetComponent<Image>().sprite);
-		Assert.Equal("Earn " + Singleton<ProgressionHelper>.Instance.GetExpTillNextLevel() + " more experience points for next unlock.", Tip("PauseMenuPanel/SealsPanel/Seal2").description);
+		Assert.Equal("Earn " + Progress.GetExpTillNextLevel() + " more experience points for next unlock.", Tip("PauseMenuPanel/SealsPanel/Seal2").description);
 		Assert.Equal("", Tip("PauseMenuPanel/SealsPanel/Seal3").description);
 		Do("click GameButton");
 		Assert.False(Singleton<MainMenu>.Instance.isPaused);
@@ -204,7 +195,8 @@ public class MenuTests : TestGame
 		Assert.True(Shown("GameOverPanel"));
 		Assert.False(Shown("PauseMenuPanel"));
 		Do("click RestartButton");
-		Assert.False(Shown("GameOverPanel") || Game.isGameOver);
+		Assert.False(Shown("GameOverPanel"));
+		Assert.False(Game.isGameOver);
 		Log.Clear();
 		Do("wait 3");
 		Assert.True(Logged("Level generated"));

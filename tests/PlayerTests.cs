@@ -5,44 +5,26 @@ using Xunit;
 
 public class PlayerTests : TestGame
 {
-	static GameObject[] PickUps => Singleton<LevelGenerator>.Instance.pickUpPrefabs;
-
-	static GameObject Weapon(int i) => PickUps[i].GetComponent<WeaponPickUpBehaviour>().weapon;
-
-	static float Hp(EnemyBehaviour e) => e.GetComponentInChildren<HealthBarBehaviour>().current;
-
-	static string Hud(string name) => GameObject.Find(name).GetComponent<Text>().text;
-
-	static string Sprite(string name) => GameObject.Find(name).GetComponent<Image>().sprite.name;
-
-	static string S(float f) => f.ToString(System.Globalization.CultureInfo.InvariantCulture);
-
-	static void LevelTime(float seconds)
-	{
-		while (Game.GetLevelTime() < seconds)
-			Host.Frame();
-	}
+	void LevelTime(float seconds) => Until(() => Game.GetLevelTime() >= seconds, seconds);
 
 	// The first level without inner walls, traps or pick-ups; the player in the middle, aiming
 	// right; the first enemies stand still at these x offsets from him, the others are gone.
 	EnemyBehaviour[] Arena(params float[] offsets)
 	{
 		StartRun();
-		foreach (LevelObjectBehaviour w in Object.FindObjectsOfType<LevelObjectBehaviour>())
-			if (Mathf.Abs(w.transform.position.x) < 8 && Mathf.Abs(w.transform.position.y) < 5)
-				Object.Destroy(w.gameObject);
-		foreach (MonoBehaviour m in Object.FindObjectsOfType<TrapBehaviour>().Concat<MonoBehaviour>(Object.FindObjectsOfType<WeaponPickUpBehaviour>()))
-			Object.Destroy(m.gameObject);
+		ClearInnerWalls();
+		DestroyAll<TrapBehaviour>();
+		DestroyAll<WeaponPickUpBehaviour>();
 		Player.transform.position = new Vector3(0, 0.5f);
-		GameObject[] all = GameObject.FindGameObjectsWithTag("Enemy");
+		EnemyBehaviour[] all = Enemies;
 		for (int i = 0; i < all.Length; i++)
 		{
-			all[i].SetActive(i < offsets.Length);
-			all[i].GetComponent<EnemyBehaviour>().speed = 0;
+			all[i].gameObject.SetActive(i < offsets.Length);
+			all[i].speed = 0;
 			all[i].transform.position = new Vector3(i < offsets.Length ? offsets[i] : 0, 0.5f);
 		}
 		Do("aim 5 0.5", "wait 0.1");
-		return all.Take(offsets.Length).Select(go => go.GetComponent<EnemyBehaviour>()).ToArray();
+		return all.Take(offsets.Length).ToArray();
 	}
 
 	[Fact]
@@ -112,7 +94,7 @@ public class PlayerTests : TestGame
 	{
 		EnemyBehaviour enemy = Arena(enemyAttackDistance * side)[0];
 		Player.ChangeWeapon(Weapon(weapon), 1);
-		Do("aim " + 5 * side + " 0.5");
+		Aim(new Vector3(5 * side, 0.5f));
 		WeaponController wc = Player.weaponController;
 		float hp = Hp(enemy);
 		Do("hold Mouse0 " + S(wc.grades[1].chargeDuration + 0.1f), "wait " + S(wc.attackDuration + 0.1f));
@@ -148,8 +130,8 @@ public class PlayerTests : TestGame
 		sword.currentResource = 1;
 		Do("wait 0.1", "hold Mouse0 0.6", "wait 0.4");
 		Assert.Equal(25, Hp(enemy));
-		Assert.Equal("Broken Sword", Hud("PrimaryWeaponName"));
-		Assert.Equal("", Hud("PrimaryWeaponResource"));
+		Assert.Equal("Broken Sword", Text("PrimaryWeaponName"));
+		Assert.Equal("", Text("PrimaryWeaponResource"));
 		Assert.Contains("WeaponPopup: \"broke\"", Host.Look());
 		Player.Upgrade(0, 0, 0, 0, 0, 50, 0);
 		Assert.Equal("Rusty Sword", sword.GetFullName());
@@ -162,9 +144,9 @@ public class PlayerTests : TestGame
 		EnemyBehaviour enemy = Arena(3)[0];
 		Do("hold Mouse1 0.7", "wait 0.4");
 		Assert.Equal(40 - 5, Hp(enemy));
-		Assert.Equal(0.5f, enemy.transform.Find("EnemyHead").GetComponentInChildren<DieOnTime>().time);
+		Assert.Equal(0.5f, Stun(enemy).time);
 		Assert.Empty(Object.FindObjectsOfType<ProjectileBehaviour>());
-		Object.Instantiate(Singleton<LevelGenerator>.Instance.wallPrefab, new Vector3(1.5f, 0.5f), Quaternion.identity);
+		Spawn<Transform>(Singleton<LevelGenerator>.Instance.wallPrefab, new Vector3(1.5f, 0.5f));
 		Do("wait 0.5", "hold Mouse1 0.7", "wait 0.4");
 		Assert.Equal(40 - 5, Hp(enemy));
 		Assert.Empty(Object.FindObjectsOfType<ProjectileBehaviour>());
@@ -177,8 +159,8 @@ public class PlayerTests : TestGame
 		Player.ChangeSecondary(Weapon(7));
 		Do("press Mouse1", "wait 1.1", "hold Mouse1 0.6", "wait 0.3");
 		Assert.Equal(40 - 25, Hp(enemy));
-		Assert.Equal("7 bolts", Hud("SecondaryWeaponAmmo"));
-		Assert.Equal(1, enemy.transform.Find("EnemyHead").GetComponentInChildren<DieOnTime>().time);
+		Assert.Equal("7 bolts", Text("SecondaryWeaponAmmo"));
+		Assert.Equal(1, Stun(enemy).time);
 		Do("hold Mouse1 0.6", "wait 0.3");
 		Assert.Equal(7, Player.secondaryWeaponController.currentAmmo);
 		Do("wait 0.5", "hold Mouse1 0.6", "wait 0.3");
@@ -193,13 +175,13 @@ public class PlayerTests : TestGame
 		Do("hold Mouse1 1.1", "wait 0.5");
 		Assert.Equal(40 - 30, Hp(enemy));
 		Assert.False(Player.secondaryWeapon);
-		Assert.Equal("Stone", Hud("SecondaryWeaponName"));
+		Assert.Equal("Stone", Text("SecondaryWeaponName"));
 		Do("hold Mouse1 0.7", "wait 0.5");
 		Assert.Equal(40 - 35, Hp(enemy));
 		Player.ChangeSecondary(Weapon(5), 0);
 		Do("wait 0.3", "hold Mouse1 0.7", "wait 0.5");
 		Assert.True(enemy.isDead);
-		Assert.Equal("0 arrows", Hud("SecondaryWeaponAmmo"));
+		Assert.Equal("0 arrows", Text("SecondaryWeaponAmmo"));
 	}
 
 	[Fact]
@@ -213,7 +195,7 @@ public class PlayerTests : TestGame
 		Assert.Equal(80, p.health);
 		Assert.Equal(1, sound.playCount);
 		Assert.Contains("HeartsPopup: \"50% healed\"", Host.Look());
-		Assert.Equal("0 / 2", Hud("PotionsText"));
+		Assert.Equal("0 / 2", Text("PotionsText"));
 		Do("press F");
 		Assert.Equal(80, p.health);
 		Assert.Equal(1, sound.playCount);
@@ -225,19 +207,20 @@ public class PlayerTests : TestGame
 		Arena();
 		PlayerController p = Player;
 		Vector3 at = p.transform.position;
-		Object.Instantiate(PickUps[7], at, Quaternion.identity);
+		Spawn<Transform>(PickUps[7], at);
 		Do("wait 0.1");
 		Assert.False(p.secondaryWeapon);
 		Do("press Space");
 		Assert.Equal("Crossbow", p.secondaryWeaponController.displayName);
 		Assert.Empty(Object.FindObjectsOfType<WeaponPickUpBehaviour>());
-		Object.Instantiate(PickUps[1], at, Quaternion.identity);
+		Spawn<Transform>(PickUps[1], at);
 		p.weaponController.currentResource = 12;
 		Do("press Space");
 		Assert.Equal("Chipped Axe", p.weaponController.GetFullName());
 		Assert.Equal("Sword", Object.FindObjectsOfType<WeaponPickUpBehaviour>().Single().weapon.name);
 		Do("wait 0.1", "press Space");
-		Assert.Equal("Rusty Sword 12", p.weaponController.GetFullName() + " " + p.weaponController.currentResource);
+		Assert.Equal("Rusty Sword", p.weaponController.GetFullName());
+		Assert.Equal(12, p.weaponController.currentResource);
 	}
 
 	[Fact]
@@ -279,7 +262,7 @@ public class PlayerTests : TestGame
 		p.ChangeSecondary(Weapon(7), 1);
 		Do("wait 0.1");
 		Assert.Contains("HealthPanel: hearts [###20]", Host.Look());
-		Assert.Equal("1 bolt", Hud("SecondaryWeaponAmmo"));
+		Assert.Equal("1 bolt", Text("SecondaryWeaponAmmo"));
 		Assert.Equal("bottle3_1", Sprite("PotionsImage"));
 		p.maxHealth = 240;
 		p.health = 230;

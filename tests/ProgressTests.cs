@@ -4,8 +4,6 @@ using Xunit;
 
 public class ProgressTests : TestGame
 {
-	static ProgressionHelper Progress => Singleton<ProgressionHelper>.Instance;
-	static StatisticsHelper Stats => Singleton<StatisticsHelper>.Instance;
 	static AdviceHelper Advice => Singleton<AdviceHelper>.Instance;
 
 	static Metric Metric(string name) => Stats.metrics.Single(m => m.name == name);
@@ -15,10 +13,8 @@ public class ProgressTests : TestGame
 	{
 		StartRun();
 		Game.expForThisRun = 300;
-		CollectibleHelper collectibles = Singleton<CollectibleHelper>.Instance;
-		collectibles.Unlock(collectibles.collectibles[2]);
-		Player.Damage(1000, "Orc");
-		Do("wait 0.5");
+		Collectibles.Unlock(Collectibles.collectibles[2]);
+		Die("Orc");
 		Relaunch();
 		Assert.Equal(2, Progress.save.level);
 		Assert.True(Progress.unlocksInfo[0].isUnlocked());
@@ -27,7 +23,7 @@ public class ProgressTests : TestGame
 		Do("click StatisticsButton");
 		Assert.Contains("(Seal1: Squire)", Host.Look());
 		Do("click BackButton", "click VaultButton", "wait 2");
-		Assert.Equal(collectibles.collectibles[2].name, Object.FindObjectOfType<CollectibleBehaviour>().collectible.name);
+		Assert.Equal(Collectibles.collectibles[2].name, Object.FindObjectOfType<CollectibleBehaviour>().collectible.name);
 		Relaunch();
 		Log.Clear();
 		StartRun();
@@ -93,8 +89,7 @@ public class ProgressTests : TestGame
 		Log.Clear();
 		StartRun();
 		Assert.True(Logged("Tip: Kill every monster"));
-		foreach (GameObject enemy in GameObject.FindGameObjectsWithTag("Enemy"))
-			enemy.GetComponent<EnemyBehaviour>().GetDamage(10000, 0);
+		KillAll();
 		Do("wait 4.1");
 		Assert.True(Logged("Tip: Hold Left Shift"));
 		Do("wait 4");

@@ -9,8 +9,8 @@ public class StartTests : TestGame
 	{
 		Assert.True(Shown("StartMenuPanel"));
 		Assert.False(GameObject.Find("HUDCanvas"));
-		Assert.Equal("StartGameButton", UnityEngine.Object.FindObjectOfType<UnityEngine.EventSystems.EventSystem>().currentSelectedGameObject.name);
-		Assert.Equal("music_menu", Singleton<AmbientMusicPlayer>.Instance.GetComponent<AudioSource>().clip.name);
+		Assert.Equal("StartGameButton", Selected);
+		Assert.Equal("music_menu", Music.clip.name);
 	}
 
 	[Fact]

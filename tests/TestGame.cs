@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -61,6 +65,86 @@ public abstract class TestGame : IDisposable
 	{
 		get { return Singleton<GameController>.Instance; }
 	}
+
+	protected static ProgressionHelper Progress => Singleton<ProgressionHelper>.Instance;
+	protected static StatisticsHelper Stats => Singleton<StatisticsHelper>.Instance;
+	protected static CollectibleHelper Collectibles => Singleton<CollectibleHelper>.Instance;
+	protected static PortalBehaviour Portal => Singleton<PortalBehaviour>.Instance;
+	protected static AudioSource Music => Singleton<AmbientMusicPlayer>.Instance.GetComponent<AudioSource>();
+	protected static string Selected => UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name;
+
+	protected static GameObject[] PickUps => Singleton<LevelGenerator>.Instance.pickUpPrefabs;
+	protected static GameObject[] Traps => Singleton<LevelGenerator>.Instance.trapPrefabs;
+	protected static GameObject Weapon(int i) => PickUps[i].GetComponent<WeaponPickUpBehaviour>().weapon;
+
+	protected static EnemyBehaviour[] Enemies => GameObject.FindGameObjectsWithTag("Enemy").Select(g => g.GetComponent<EnemyBehaviour>()).ToArray();
+	protected static EnemyBehaviour Enemy(string name) => Enemies.First(e => e.displayName == name);
+	protected static float Hp(EnemyBehaviour e) => e.GetComponentInChildren<HealthBarBehaviour>(true).current;
+	protected static DieOnTime Stun(EnemyBehaviour e) => e.transform.Find("EnemyHead").GetComponentInChildren<DieOnTime>();
+
+	protected static void KillAll()
+	{
+		foreach (EnemyBehaviour enemy in Enemies)
+			enemy.GetDamage(10000, 0);
+	}
+
+	protected void Die(string killer)
+	{
+		Player.Damage(1000, killer);
+		Do("wait 0.5");
+	}
+
+	protected static T Spawn<T>(GameObject prefab, Vector3 at) where T : Component
+	{
+		return ((GameObject)Object.Instantiate(prefab, at, Quaternion.identity)).GetComponent<T>();
+	}
+
+	protected static void DestroyAll<T>() where T : Component
+	{
+		foreach (T c in Object.FindObjectsOfType<T>())
+			Object.Destroy(c.gameObject);
+	}
+
+	/// <summary>Destroys the level's inner walls around the start (|x| &lt; 8, |y| &lt; 5).</summary>
+	protected static void ClearInnerWalls()
+	{
+		foreach (LevelObjectBehaviour w in Object.FindObjectsOfType<LevelObjectBehaviour>())
+			if (Mathf.Abs(w.transform.position.x) < 8 && Mathf.Abs(w.transform.position.y) < 5)
+				Object.Destroy(w.gameObject);
+	}
+
+	/// <summary>Runs frame by frame until done, for at most max seconds.</summary>
+	protected void Until(Func<bool> done, float max)
+	{
+		for (float t = 0; t < max && !done(); t += 0.02f)
+			Do("wait 0.02");
+	}
+
+	/// <summary>A number as the commands read it.</summary>
+	protected static string S(float f) => f.ToString(CultureInfo.InvariantCulture);
+
+	protected void Aim(Vector3 at)
+	{
+		Do("aim " + S(at.x) + " " + S(at.y));
+	}
+
+	/// <summary>The last object of the path's first name, shown or not, then down the path.</summary>
+	protected static GameObject Get(string path)
+	{
+		string[] names = path.Split('/');
+		GameObject go = Engine.SceneObjects().Last(o => o.name == names[0]);
+		return names.Length == 1 ? go : go.transform.Find(path.Substring(names[0].Length + 1)).gameObject;
+	}
+
+	/// <summary>The element's component; null while the element is hidden.</summary>
+	static T Ui<T>(string path) where T : Component
+	{
+		GameObject go = Get(path);
+		return go.activeInHierarchy ? go.GetComponent<T>() : null;
+	}
+
+	protected static string Text(string path) => Ui<Text>(path)?.text;
+	protected static string Sprite(string path) => Ui<Image>(path)?.sprite.name;
 
 	protected static bool Shown(string name)
 	{

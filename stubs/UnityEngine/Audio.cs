@@ -17,11 +17,9 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;
-		public bool playOnAwake;
 
 		// Stand-in only, for the host and the tests.
 		public int playCount;
-		public AudioClip lastPlayed;
 		public bool isPaused;
 
 		bool playing;
@@ -33,7 +31,6 @@ namespace UnityEngine
 			playing = true;
 			isPaused = false;
 			playCount++;
-			lastPlayed = clip;
 		}
 
 		public void Pause()
@@ -55,13 +52,7 @@ namespace UnityEngine
 
 		public void PlayOneShot(AudioClip clip)
 		{
-			PlayOneShot(clip, 1f);
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
-		{
 			playCount++;
-			lastPlayed = clip;
 		}
 	}
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f;
-		public Color backgroundColor = Color.black;
 
 		public int pixelWidth { get { return 1280; } }
 		public int pixelHeight { get { return 720; } }

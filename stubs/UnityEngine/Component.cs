@@ -20,7 +20,6 @@ namespace UnityEngine
 		public string tag
 		{
 			get { return go.tag; }
-			set { go.tag = value; }
 		}
 
 		public override string name
@@ -29,24 +28,9 @@ namespace UnityEngine
 			set { go.name = value; }
 		}
 
-		public bool CompareTag(string value)
-		{
-			return go.tag == value;
-		}
-
 		public T GetComponent<T>()
 		{
 			return go.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return go.GetComponent(type);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return go.GetComponents<T>();
 		}
 
 		public T GetComponentInChildren<T>(bool includeInactive = false)
@@ -81,11 +65,6 @@ namespace UnityEngine
 					Engine.Refresh(mb);
 			}
 		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return enabledFlag && go.activeInHierarchy; }
-		}
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -97,31 +76,6 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time)
 		{
 			Engine.AddInvoke(this, methodName, time);
-		}
-
-		public void CancelInvoke()
-		{
-			Engine.CancelInvoke(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			Engine.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Engine.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Engine.IsInvoking(this, methodName);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 }

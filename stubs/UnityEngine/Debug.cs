@@ -7,15 +7,5 @@ namespace UnityEngine
 		{
 			Engine.Log(message == null ? "Null" : message.ToString());
 		}
-
-		public static void LogWarning(object message)
-		{
-			Log(message);
-		}
-
-		public static void LogError(object message)
-		{
-			Log(message);
-		}
 	}
 }

@@ -67,10 +67,7 @@ namespace UnityEngine
 		{
 			UnloadAll();
 			scenes.Clear();
-			Time.scaledTime = 0;
-			Time.unscaled = 0;
-			Time.frames = 0;
-			Time.timeScale = 1;
+			Time.Reset();
 			Input.Clear();
 			pendingLoad = null;
 			QuitRequested = false;
@@ -110,8 +107,8 @@ namespace UnityEngine
 		/// <summary>Keeps the object outside the scene, as a prefab to copy from.</summary>
 		public static void MakePrefab(GameObject prefab)
 		{
-			prefab.transform.SetParent(null, false);
 			prefab.isPrefab = true;
+			prefab.transform.SetParent(null, false);
 		}
 
 		/// <summary>The scene's objects, active or not, in creation order.</summary>
@@ -139,20 +136,12 @@ namespace UnityEngine
 			}
 		}
 
-		public static void Run(float seconds)
-		{
-			int frames = (int)Math.Round(seconds / Time.fixedDeltaTime);
-			for (int i = 0; i < frames; i++)
-				Step();
-		}
-
 		/// <summary>One frame: Start, FixedUpdate, physics, Update, LateUpdate, the due Invokes, then
 		/// the destroys and a requested scene load. With timeScale 0 only Start, Update and LateUpdate
-		/// run and time stands still.</summary>
-		public static void Step()
+		/// run and time stands still. True when a requested scene was loaded at the end of it.</summary>
+		public static bool Step()
 		{
 			Time.frames++;
-			Time.unscaled += Math.Round(Time.fixedDeltaTime, 6);
 			bool running = Time.timeScale > 0;
 			if (running)
 				Time.scaledTime += Math.Round(Time.fixedDeltaTime * Time.timeScale, 6);
@@ -173,15 +162,17 @@ namespace UnityEngine
 				Call(mb, "LateUpdate");
 			RunInvokes();
 			FlushDestroys();
-			if (pendingLoad.HasValue)
+			if (!pendingLoad.HasValue)
+				return false;
+			int index = pendingLoad.Value;
+			pendingLoad = null;
+			if (!scenes.ContainsKey(index))
 			{
-				int index = pendingLoad.Value;
-				pendingLoad = null;
-				if (scenes.ContainsKey(index))
-					LoadScene(index);
-				else
-					Log("Level '" + index + "' (-1) couldn't be loaded because it has not been added to the build settings.");
+				Log("Level '" + index + "' (-1) couldn't be loaded because it has not been added to the build settings.");
+				return false;
 			}
+			LoadScene(index);
+			return true;
 		}
 
 		// ---- Inside the engine ----
@@ -213,10 +204,10 @@ namespace UnityEngine
 		{
 			if (go.destroyed)
 				return false;
-			Transform t = go.tr;
-			while (t.parentTransform != null)
-				t = t.parentTransform;
-			return !t.go.isPrefab;
+			Transform root = go.tr;
+			while (root.parentTransform != null)
+				root = root.parentTransform;
+			return !root.go.isPrefab;
 		}
 
 		private static List<MonoBehaviour> Scripts()
@@ -257,7 +248,7 @@ namespace UnityEngine
 			}
 		}
 
-		// Start (when name is null and the script has not started) or the named message, for a script
+		// Start (when message is null and the script has not started) or the named message, for a script
 		// that is active and enabled; Start always comes before its first other message.
 		private static void Call(MonoBehaviour mb, string message)
 		{
@@ -327,7 +318,7 @@ namespace UnityEngine
 
 		internal static void ActiveChanged(GameObject go)
 		{
-			if (loading || !InScene(go))
+			if (!InScene(go))
 				return;
 			foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true))
 				Refresh(mb);
@@ -363,21 +354,11 @@ namespace UnityEngine
 			invokes.Add(new PendingInvoke { target = target, method = method, due = Time.scaledTime + delay });
 		}
 
-		internal static void CancelInvoke(MonoBehaviour target, string method)
-		{
-			invokes.RemoveAll(i => (object)i.target == target && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return invokes.Exists(i => (object)i.target == target && (method == null || i.method == method));
-		}
-
 		// Invokes run on scaled time, in the order they fall due; an object that is switched off still
 		// gets its Invoke, a destroyed one does not.
 		private static void RunInvokes()
 		{
-			List<PendingInvoke> due = invokes.FindAll(i => i.due <= Time.scaledTime + 1e-6);
+			List<PendingInvoke> due = invokes.FindAll(i => IsDue(i.due));
 			due.Sort((a, b) => a.due.CompareTo(b.due));
 			foreach (PendingInvoke i in due)
 			{
@@ -385,6 +366,12 @@ namespace UnityEngine
 				if (!i.target.destroyed)
 					Send(i.target, i.method);
 			}
+		}
+
+		// Scaled time has reached the moment, give or take the rounding of the steps.
+		private static bool IsDue(double moment)
+		{
+			return moment <= Time.scaledTime + 1e-6;
 		}
 
 		internal static void Destroy(Object obj, float delay)
@@ -401,7 +388,7 @@ namespace UnityEngine
 		{
 			for (int i = delayedDestroy.Count - 1; i >= 0; i--)
 			{
-				if (delayedDestroy[i].Value <= Time.scaledTime + 1e-6)
+				if (IsDue(delayedDestroy[i].Value))
 				{
 					toDestroy.Add(delayedDestroy[i].Key);
 					delayedDestroy.RemoveAt(i);
@@ -457,20 +444,22 @@ namespace UnityEngine
 		{
 			foreach (Transform child in go.tr.children)
 				MarkDestroyed(child.go);
+			Mark(go);
+			objects.Remove(go);
+		}
+
+		// The object and its components now test as null.
+		private static void Mark(GameObject go)
+		{
 			foreach (Component c in go.components)
 				c.destroyed = true;
 			go.destroyed = true;
-			objects.Remove(go);
 		}
 
 		private static void UnloadAll()
 		{
 			foreach (GameObject go in objects)
-			{
-				foreach (Component c in go.components)
-					c.destroyed = true;
-				go.destroyed = true;
-			}
+				Mark(go);
 			objects.Clear();
 			invokes.Clear();
 			toDestroy.Clear();
@@ -497,7 +486,6 @@ namespace UnityEngine
 			copy.name = source.name + "(Clone)";
 			copy.tr.localPosition = position ?? source.tr.position;
 			copy.tr.localRotation = rotation ?? source.tr.rotation;
-			copy.tr.localScale = source.tr.localScale;
 			foreach (MonoBehaviour mb in copy.GetComponentsInChildren<MonoBehaviour>(true))
 				Refresh(mb);
 			return (Object)map[original];
@@ -532,7 +520,7 @@ namespace UnityEngine
 		}
 
 		// The engine's own components keep all their state; a script keeps what Unity would
-		// serialise: public and [SerializeField] fields.
+		// serialise: its public fields.
 		private static void CopyFields(object source, object target, Dictionary<object, object> map)
 		{
 			for (Type t = source.GetType(); t != null && t != typeof(object); t = t.BaseType)
@@ -542,7 +530,7 @@ namespace UnityEngine
 				{
 					if (f.IsNotSerialized || f.IsInitOnly)
 						continue;
-					if (!engineType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
+					if (!engineType && !f.IsPublic)
 						continue;
 					f.SetValue(target, CopyValue(f.GetValue(source), map));
 				}

@@ -42,12 +42,7 @@ namespace UnityEngine.EventSystems
 	public enum EventTriggerType
 	{
 		PointerEnter,
-		PointerExit,
-		PointerDown,
-		PointerUp,
-		PointerClick,
-		Select,
-		Submit
+		PointerExit
 	}
 
 	public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler

@@ -16,17 +16,7 @@ namespace UnityEngine.Events
 			calls.Add(call);
 		}
 
-		public void RemoveListener(UnityAction call)
-		{
-			calls.Remove(call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			calls.Clear();
-		}
-
-		// A listener added or removed during the call takes effect next time.
+		// A listener added during the call takes effect next time.
 		public void Invoke()
 		{
 			foreach (UnityAction call in calls.ToArray())
@@ -42,16 +32,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call)
 		{
 			calls.Add(call);
-		}
-
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			calls.Remove(call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			calls.Clear();
 		}
 
 		public void Invoke(T0 arg0)

@@ -15,10 +15,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name) : this(name, typeof(Transform))
 		{
 		}
@@ -47,11 +43,6 @@ namespace UnityEngine
 			get { return tr; }
 		}
 
-		public GameObject gameObject
-		{
-			get { return this; }
-		}
-
 		public bool activeSelf
 		{
 			get { return activeFlag; }
@@ -60,11 +51,6 @@ namespace UnityEngine
 		public bool activeInHierarchy
 		{
 			get { return activeFlag && (tr.parentTransform == null || tr.parentTransform.go.activeInHierarchy); }
-		}
-
-		public bool CompareTag(string value)
-		{
-			return tag == value;
 		}
 
 		public void SetActive(bool value)
@@ -97,16 +83,6 @@ namespace UnityEngine
 					return t;
 			}
 			return default(T);
-		}
-
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in components)
-			{
-				if (!c.destroyed && type.IsInstanceOfType(c))
-					return c;
-			}
-			return null;
 		}
 
 		public T[] GetComponents<T>()
@@ -194,11 +170,6 @@ namespace UnityEngine
 					return go;
 			}
 			return null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindWithTag(tag);
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)

@@ -12,11 +12,6 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition { get; internal set; }
 
-		public static bool anyKey
-		{
-			get { return held.Count > 0; }
-		}
-
 		public static bool GetKey(KeyCode key)
 		{
 			return held.Contains(key);
@@ -32,21 +27,6 @@ namespace UnityEngine
 			return up.Contains(key);
 		}
 
-		public static bool GetMouseButton(int button)
-		{
-			return held.Contains(KeyCode.Mouse0 + button);
-		}
-
-		public static bool GetMouseButtonDown(int button)
-		{
-			return down.Contains(KeyCode.Mouse0 + button);
-		}
-
-		public static bool GetMouseButtonUp(int button)
-		{
-			return up.Contains(KeyCode.Mouse0 + button);
-		}
-
 		// Horizontal and Vertical come from WASD and the arrows; other axes (a gamepad's) rest at 0.
 		public static float GetAxis(string axisName)
 		{
@@ -59,11 +39,6 @@ namespace UnityEngine
 				default:
 					return 0;
 			}
-		}
-
-		public static float GetAxisRaw(string axisName)
-		{
-			return GetAxis(axisName);
 		}
 
 		private static float Axis(KeyCode plus, KeyCode plus2, KeyCode minus, KeyCode minus2)

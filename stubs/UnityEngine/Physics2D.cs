@@ -1,19 +1,17 @@
 // Stand-in for the Unity engine (not Unity itself): circle colliders, triggers, walls and raycasts.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public abstract class Collider2D : Behaviour
 	{
-		public Vector2 offset;
 		public bool isTrigger;
 
 		internal abstract float WorldRadius { get; }
 
 		internal Vector2 WorldCenter
 		{
-			get { return transform.TransformPoint(offset); }
+			get { return transform.position; }
 		}
 
 		// The body this collider moves with: the nearest Rigidbody2D on it or above it.
@@ -46,14 +44,6 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider;
-		public Vector2 point;
-		public float distance;
-		public float fraction;
-
-		public Transform transform
-		{
-			get { return collider != null ? collider.transform : null; }
-		}
 
 		public static implicit operator bool(RaycastHit2D hit)
 		{
@@ -63,11 +53,9 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
-		public const int DefaultRaycastLayers = ~(1 << 2);
-
 		// The nearest collider hit within the distance whose object is on a layer of the mask; a ray
 		// that starts inside a collider hits it at once.
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
 		{
 			RaycastHit2D best = new RaycastHit2D();
 			float bestDistance = float.PositiveInfinity;
@@ -98,27 +86,11 @@ namespace UnityEngine
 				{
 					bestDistance = hitDistance;
 					best.collider = c;
-					best.distance = hitDistance;
-					best.point = origin + dir * hitDistance;
-					best.fraction = float.IsInfinity(distance) ? 0 : hitDistance / distance;
 				}
 			}
 			return best;
 		}
 
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-		{
-			foreach (Collider2D c in Engine.ActiveColliders())
-			{
-				if ((layerMask & (1 << c.gameObject.layer)) != 0 && (c.WorldCenter - point).sqrMagnitude <= c.WorldRadius * c.WorldRadius)
-					return c;
-			}
-			return null;
-		}
-
-		// One physics step: solid bodies are pushed apart, then every overlapping pair with a trigger
-		// calls OnTriggerStay2D on the scripts of both colliders' own objects. As in Unity, a pair
-		// needs a body on at least one side, and colliders of one body do not meet.
 		private static void Measure(List<Collider2D> colliders, Vector2[] centers, float[] radii)
 		{
 			for (int i = 0; i < colliders.Count; i++)
@@ -128,6 +100,14 @@ namespace UnityEngine
 			}
 		}
 
+		// As in Unity, a pair needs a body on at least one side, and colliders of one body do not meet.
+		private static bool CanMeet(Rigidbody2D a, Rigidbody2D b)
+		{
+			return (a != null || b != null) && (object)a != b;
+		}
+
+		// One physics step: solid bodies are pushed apart, then every overlapping pair with a trigger
+		// calls OnTriggerStay2D on the scripts of both colliders' own objects.
 		internal static void Simulate()
 		{
 			List<Collider2D> colliders = new List<Collider2D>(Engine.ActiveColliders());
@@ -145,7 +125,7 @@ namespace UnityEngine
 				{
 					Collider2D a = colliders[i];
 					Collider2D b = colliders[j];
-					if (a.isTrigger || b.isTrigger || (bodies[i] == null && bodies[j] == null) || (object)bodies[i] == bodies[j])
+					if (a.isTrigger || b.isTrigger || !CanMeet(bodies[i], bodies[j]))
 						continue;
 					Vector2 delta = centers[i] - centers[j];
 					float overlap = radii[i] + radii[j] - delta.magnitude;
@@ -179,7 +159,7 @@ namespace UnityEngine
 				{
 					Collider2D a = colliders[i];
 					Collider2D b = colliders[j];
-					if (!(a.isTrigger || b.isTrigger) || (bodies[i] == null && bodies[j] == null) || (object)bodies[i] == bodies[j])
+					if (!(a.isTrigger || b.isTrigger) || !CanMeet(bodies[i], bodies[j]))
 						continue;
 					float reach = radii[i] + radii[j];
 					if ((centers[i] - centers[j]).sqrMagnitude < reach * reach)

@@ -7,7 +7,7 @@ using System.Text;
 namespace UnityEngine
 {
 	// Kept in PlayerPrefs.txt inside Engine.SaveFolder, written at once on every change.
-	// One entry a line: type letter (i, f, s), tab, key, tab, value; key and value escaped.
+	// One entry a line: type letter (i, s), tab, key, tab, value; key and value escaped.
 	public static class PlayerPrefs
 	{
 		static Dictionary<string, object> entries;
@@ -18,14 +18,6 @@ namespace UnityEngine
 			object v;
 			if (Entries.TryGetValue(key, out v) && v is int)
 				return (int)v;
-			return defaultValue;
-		}
-
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			object v;
-			if (Entries.TryGetValue(key, out v) && v is float)
-				return (float)v;
 			return defaultValue;
 		}
 
@@ -43,12 +35,6 @@ namespace UnityEngine
 			Write();
 		}
 
-		public static void SetFloat(string key, float value)
-		{
-			Entries[key] = value;
-			Write();
-		}
-
 		public static void SetString(string key, string value)
 		{
 			Entries[key] = value ?? "";
@@ -60,22 +46,9 @@ namespace UnityEngine
 			return Entries.ContainsKey(key);
 		}
 
-		public static void DeleteKey(string key)
-		{
-			if (Entries.Remove(key))
-				Write();
-		}
-
-		public static void DeleteAll()
-		{
-			Entries.Clear();
-			Write();
-		}
-
 		// Every change is written already.
 		public static void Save()
 		{
-			Write();
 		}
 
 		static string FilePath(string folder)
@@ -110,11 +83,6 @@ namespace UnityEngine
 									if (int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out i))
 										entries[key] = i;
 									break;
-								case 'f':
-									float f;
-									if (float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out f))
-										entries[key] = f;
-									break;
 								case 's':
 									entries[key] = value;
 									break;
@@ -138,11 +106,6 @@ namespace UnityEngine
 				{
 					type = 'i';
 					value = ((int)e.Value).ToString(CultureInfo.InvariantCulture);
-				}
-				else if (e.Value is float)
-				{
-					type = 'f';
-					value = ((float)e.Value).ToString("R", CultureInfo.InvariantCulture);
 				}
 				else
 				{

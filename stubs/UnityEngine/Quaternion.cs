@@ -74,10 +74,6 @@ namespace UnityEngine
 				}
 				return new Vector3(WrapDegrees(ex), WrapDegrees(ey), WrapDegrees(ez));
 			}
-			set
-			{
-				this = Euler(value);
-			}
 		}
 
 		static float WrapDegrees(double radians)
@@ -138,26 +134,6 @@ namespace UnityEngine
 				a.w + (b.w - a.w) * t));
 		}
 
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			a = Normalize(a);
-			b = Normalize(b);
-			double dot = Dot(a, b);
-			if (dot < 0)
-			{
-				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-				dot = -dot;
-			}
-			if (dot > 0.9995)
-				return Lerp(a, b, t);
-			double theta = System.Math.Acos(dot);
-			double s = System.Math.Sin(theta);
-			float wa = (float)(System.Math.Sin((1 - t) * theta) / s);
-			float wb = (float)(System.Math.Sin(t * theta) / s);
-			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-		}
-
 		public static Quaternion Inverse(Quaternion q)
 		{
 			float n = Dot(q, q);
@@ -165,24 +141,6 @@ namespace UnityEngine
 				return q;
 			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
 		}
-
-		public static Quaternion AngleAxis(float angle, Vector3 axis)
-		{
-			Vector3 a = axis.normalized;
-			double h = angle * Mathf.Deg2Rad * 0.5;
-			float s = (float)System.Math.Sin(h);
-			return new Quaternion(a.x * s, a.y * s, a.z * s, (float)System.Math.Cos(h));
-		}
-
-		// Angle in degrees between the two rotations.
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float dot = System.Math.Min(System.Math.Abs(Dot(a, b)), 1f);
-			return dot > 0.999999f ? 0f : (float)System.Math.Acos(dot) * 2f * Mathf.Rad2Deg;
-		}
-
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 
 		public override bool Equals(object other)
 		{

@@ -17,8 +17,5 @@ namespace UnityEngine
 		public Sprite sprite;
 		public Color color = Color.white;
 		public string sortingLayerName = "Default";
-		public int sortingOrder;
-		public bool flipX;
-		public bool flipY;
 	}
 }

@@ -4,7 +4,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal static double scaledTime;
-		internal static double unscaled;
 		internal static int frames;
 
 		public static float fixedDeltaTime = 0.02f;
@@ -20,19 +19,17 @@ namespace UnityEngine
 			get { return fixedDeltaTime * timeScale; }
 		}
 
-		public static float unscaledTime
-		{
-			get { return (float)unscaled; }
-		}
-
-		public static float unscaledDeltaTime
-		{
-			get { return fixedDeltaTime; }
-		}
-
 		public static int frameCount
 		{
 			get { return frames; }
+		}
+
+		// Time 0, frame 0, normal speed.
+		internal static void Reset()
+		{
+			scaledTime = 0;
+			frames = 0;
+			timeScale = 1;
 		}
 	}
 }

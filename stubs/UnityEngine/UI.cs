@@ -11,7 +11,6 @@ namespace UnityEngine.UI
 	public class Text : Graphic
 	{
 		public string text;
-		public int fontSize = 14;
 	}
 
 	public class Image : Graphic
@@ -33,20 +32,17 @@ namespace UnityEngine.UI
 		[System.Serializable]
 		public class SliderEvent : UnityEvent<float> { }
 
-		public float minValue = 0f;
-		public float maxValue = 1f;
 		public SliderEvent onValueChanged = new SliderEvent();
 
-		[SerializeField]
 		float m_Value;
 
-		// Setting clamps to minValue..maxValue and tells onValueChanged when the value changes.
+		// Setting clamps to 0..1 and tells onValueChanged when the value changes.
 		public float value
 		{
 			get { return m_Value; }
 			set
 			{
-				float v = Mathf.Clamp(value, minValue, maxValue);
+				float v = Mathf.Clamp01(value);
 				if (v == m_Value)
 					return;
 				m_Value = v;
