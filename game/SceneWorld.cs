@@ -312,7 +312,6 @@ public static partial class Scene
 		ProjectileBehaviour behaviour = projectile.Add<ProjectileBehaviour>();
 		behaviour.stun = stun;
 		behaviour.lifeTime = 2;
-		behaviour.minSpeed = 0.5f;
 		return projectile;
 	}
 

@@ -539,8 +539,7 @@ public class EnemyBehaviour : MonoBehaviour
 	{
 		toTarget = player.transform.position - transform.position;
 
-		// NightVision skips the distance precheck, but the raycast is still limited to
-		// viewDistance.
+		// NightVision skips the distance precheck, and its raycast reaches the player.
 		if(HasPerk((int)PerkType.NightVision) || toTarget.magnitude <= viewDistance)
 		{
 			if(!playerController.isDead)
@@ -548,7 +547,7 @@ public class EnemyBehaviour : MonoBehaviour
 				// The ray hits layers 12 and 13. Only a Player-tagged first hit counts as sight,
 				// so anything else on those layers blocks vision.
 				int layerMask = (1 << 12) | (1 << 13);
-				RaycastHit2D hit = Physics2D.Raycast(transform.position, toTarget, viewDistance, layerMask);
+				RaycastHit2D hit = Physics2D.Raycast(transform.position, toTarget, HasPerk((int)PerkType.NightVision) ? toTarget.magnitude : viewDistance, layerMask);
 
 				if(hit && hit.collider.gameObject.tag == "Player")
 				{

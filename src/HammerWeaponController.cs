@@ -37,9 +37,6 @@ public class HammerWeaponController : WeaponController
 	public GameObject dustCloudObject;
 
 	private GameObject AOECollider;
-	/// <summary> Damage reference to keep in mind while inreacting with other object. </summary>
-	private float directDamage;
-	private float AOEDamage;
 	#endregion
 
 	#region Inherited members
@@ -68,11 +65,6 @@ public class HammerWeaponController : WeaponController
 
 		AOECollider = weapon.transform.FindChild("AOECollider").gameObject;
 		AOECollider.SetActive(false);
-
-		// directDamage keeps the base value so damage can be switched to the halved area value and
-		// restored afterwards. With damage 20, AOEDamage is 10.
-		directDamage = damage;
-		AOEDamage = damage / 2f;
 	}
 
 	/// <summary> Lerps between rest position and charged position. </summary>
@@ -117,18 +109,19 @@ public class HammerWeaponController : WeaponController
 
 					AOECollider.SetActive(true);
 
-					damage = AOEDamage; // Activates respective damage states in trigger interaction
+					// The area damage is half the current grade's damage: with damage 20, it is 10.
+					damage = grades[currentGradeId].damage / 2f; // Activates respective damage states in trigger interaction
 				}
 			}
 
-			// The area collider stays on for 0.05 s after impact, then damage reverts to
-			// directDamage for the next hit.
+			// The area collider stays on for 0.05 s after impact, then damage reverts to the
+			// current grade's damage for the next hit.
 			if (Time.time - attackStartedTS >= attackDuration / 4f + 0.05f)
 			{
 				AOECollider.SetActive(false);
 
 				isDamaging = false;
-				damage = directDamage;
+				damage = grades[currentGradeId].damage;
 			}
 		}
 		else

@@ -7,11 +7,9 @@ public class LevelObjectBehaviour : MonoBehaviour
 {
 	// Tile set ids start at 1: id n shows tileSets[n - 1].
 	public Sprite[] tileSets;
-	public int tileSetId = 1;
 
 	public void ChangeTileSet (int id)
 	{
-		tileSetId = id;
 		GetComponent<SpriteRenderer> ().sprite = tileSets [id - 1];
 	}
 }

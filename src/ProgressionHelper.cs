@@ -88,6 +88,7 @@ public class ProgressionHelper : Singleton<ProgressionHelper>
 	{
 		List<int> ids = new List<int> (unlocksThisRun);
 		unlocksThisRun.Clear ();
+		unlocksThisStage.Clear ();
 		return ids;
 	}
 

@@ -12,18 +12,11 @@ public class ProjectileBehaviour : MonoBehaviour
 	public float throwBack;
 	public float stun;
 	public float lifeTime = 2;
-	public float minSpeed = 0.5f;
 
 	bool isSpent;
 
 	void Start ()
 	{
-		// A release below the weapon's minimum charge gives a throw too slow to matter.
-		if (speed < minSpeed) {
-			isSpent = true;
-			Destroy (gameObject);
-			return;
-		}
 		Destroy (gameObject, lifeTime);
 	}
 

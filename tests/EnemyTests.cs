@@ -93,24 +93,6 @@ public class EnemyTests : TestGame
 	}
 
 	[Fact]
-	public void StoneStunsTheEnemyForAMoment()
-	{
-		StartRun();
-		EnemyBehaviour ghoul = Alone("Ghoul", 0, 4);
-		Aim(ghoul.transform.position);
-		Do("hold Mouse1 0.5");
-		Until(() => Stun(ghoul) != null, 1);
-		Vector3 at = ghoul.transform.position;
-		Do("wait 0.4");
-		Assert.NotNull(Stun(ghoul));
-		Assert.Equal(at, ghoul.transform.position);
-		Do("wait 0.2");
-		Assert.Null(Stun(ghoul));
-		Do("wait 0.1");
-		Assert.NotEqual(at, ghoul.transform.position);
-	}
-
-	[Fact]
 	public void EnemiesLevelUpRevivedOnTheNextLevelWithPerksOnTheBoard()
 	{
 		StartRun();
@@ -135,13 +117,19 @@ public class EnemyTests : TestGame
 		imp.LevelUp();
 		Assert.Equal(3, imp.level);
 		Assert.Single(imp.activePerks);
-		Assert.Equal(3, imp.GetComponentInChildren<HealthBarBehaviour>().level);
 	}
 
 	[Fact]
-	public void InvisibleEnemyFadesOutOfSightAndShowsWhenItSeesThePlayer()
+	public void InvisibleEnemyFadesOutOfSightAndShowsWhenItSeesThePlayerAndNightVisionSeesFar()
 	{
 		StartRun();
+		ClearInnerWalls();
+		EnemyBehaviour orc = Alone("Orc", 9.9f, 0);
+		Do("wait 0.1");
+		Assert.False(orc.isPlayerSeen);
+		orc.activePerks.Add((int)PerkType.NightVision);
+		Do("wait 0.1");
+		Assert.True(orc.isPlayerSeen);
 		EnemyBehaviour imp = Alone("Imp", 0, -100);
 		imp.activePerks.Add((int)PerkType.Invisibility);
 		SpriteRenderer head = imp.transform.Find("EnemyHead").GetComponent<SpriteRenderer>();

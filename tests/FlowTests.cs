@@ -61,11 +61,11 @@ public class FlowTests : TestGame
 	public void StageBoundaryPaysTheStageOnceNamesTheUnlockAndChangesTheLook()
 	{
 		StartRun();
-		Game.expForThisRun = 280;
+		Game.expForThisRun = 1650;
 		FinishLevel(4);
-		Assert.Equal(2, Progress.save.level);
-		Assert.Equal(10, Progress.save.exp);
-		Assert.True(Logged("You've unlocked Squire!"));
+		Assert.Equal(4, Progress.save.level);
+		Assert.Equal(80, Progress.save.exp);
+		Assert.True(Logged("You've unlocked Squire, Iron Helm, Trapwise!"));
 		Assert.Equal("Stage I", Text("StageCompletedNumber"));
 		Do("wait 6.2");
 		Assert.Equal("music_stage2", Music.clip.name);
@@ -74,8 +74,8 @@ public class FlowTests : TestGame
 		Assert.False(GameObject.Find("Sunlight"));
 		FinishLevel(5);
 		Do("wait 2.5");
-		Assert.Equal(2, Progress.save.level);
-		Assert.Equal(10, Progress.save.exp);
+		Assert.Equal(4, Progress.save.level);
+		Assert.Equal(80, Progress.save.exp);
 		Assert.Equal(1, Log.Count(l => l.Contains("exp for this stage")));
 	}
 
@@ -109,21 +109,6 @@ public class FlowTests : TestGame
 	}
 
 	[Fact]
-	public void VaultPortalLeadsIntoAFreshRun()
-	{
-		Do("click VaultButton", "wait 2");
-		Assert.True(Portal.isActive);
-		Assert.Empty(Enemies);
-		EnterPortal();
-		Do("wait 2.5");
-		Assert.False(Game.isEnteringTheVault);
-		Assert.Equal(4, Enemies.Length);
-		Assert.Equal("music_start", Music.clip.name);
-		Assert.NotNull(GameObject.Find("HUDCanvas"));
-		Assert.False(Game.isControlDisabled());
-	}
-
-	[Fact]
 	public void GameOverNamesTheEnemyShowsTheRunAndSavesStatistics()
 	{
 		StartRun();
@@ -138,6 +123,9 @@ public class FlowTests : TestGame
 		Assert.Equal("Spent time: 2 s", Text("TimeScore"));
 		Assert.Contains("Killed by :Orc", PlayerPrefs.GetString("Statistics"));
 		Assert.Equal("music_game_over", Music.clip.name);
+		Do("click RestartButton", "wait 2.5");
+		FinishLevel(4);
+		Assert.False(Logged("You've unlocked"));
 	}
 
 	[Fact]

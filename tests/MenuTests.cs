@@ -73,6 +73,7 @@ public class MenuTests : TestGame
 		Log.Clear();
 		Do("hold D 0.2", "wait 3");
 		Assert.True(Logged("Level generated"));
+		Assert.True(Shown("HUDCanvas"));
 		Assert.False(Game.isEnteringTheVault);
 		Assert.Equal("music_start", Music.clip.name);
 	}
@@ -103,7 +104,7 @@ public class MenuTests : TestGame
 		Do("press Escape", "click MainMenuButton", "wait 0.1", "click StatisticsButton");
 		Assert.True(Shown("StatisticsPanel"));
 		Assert.Equal(Progress.unlocksInfo[0].name, Tip("StatisticsPanel/SealsPanel/Seal1").text);
-		Assert.StartsWith("Earn ", Tip("StatisticsPanel/SealsPanel/Seal2").description);
+		Assert.Equal("Earn 500 more experience points for next unlock.", Tip("StatisticsPanel/SealsPanel/Seal2").description);
 		Assert.Contains(Engine.SceneObjects(), o => o.name == "MetricLine(Clone)" && o.activeInHierarchy && o.GetComponentInChildren<Text>().text == "Runs started");
 		Do("press Escape");
 		Assert.True(Shown("StartMenuPanel"));

@@ -100,6 +100,7 @@ public class PlayerTests : TestGame
 		Do("hold Mouse0 " + S(wc.grades[1].chargeDuration + 0.1f), "wait " + S(wc.attackDuration + 0.1f));
 		Assert.Equal(hp - wc.damage, Hp(enemy));
 		Assert.Equal(wc.resource - 1, wc.currentResource);
+		Assert.Equal(wc is PlungerWeaponController ? 2 : 1, wc.GetComponent<AudioSource>().playCount);
 		Assert.False(wc.isDamaging);
 	}
 
@@ -109,12 +110,18 @@ public class PlayerTests : TestGame
 		EnemyBehaviour[] enemies = Arena(1.2f, 0);
 		enemies[1].transform.position = new Vector3(1.1f, -0.7f);
 		Player.ChangeWeapon(Weapon(3), 1);
+		Player.weaponController.currentResource = 1;
 		Do("hold Mouse0 1.1", "wait 0.3");
 		Assert.Single(GameObject.Find("SplashObjects").GetComponentsInChildren<SplashBehaviour>(), s => s.name.StartsWith("Crack"));
 		Assert.Single(Object.FindObjectsOfType<AOEBehaviour>());
 		Do("wait 0.8");
 		Assert.Equal(enemies[0].maxHealth - 30 - 5, Hp(enemies[0]));
 		Assert.Equal(enemies[1].maxHealth - 15, Hp(enemies[1]));
+		// Broken by that smash: a swing in the air, then one at the enemy with the broken grade's 10.
+		Do("aim -5 0.5", "hold Mouse0 1.2", "wait 1", "aim 5 0.5");
+		enemies[0].transform.position = new Vector3(1.2f, 0.5f);
+		Do("hold Mouse0 1.2", "wait 1");
+		Assert.Equal(enemies[0].maxHealth - 30 - 5 - 10, Hp(enemies[0]));
 	}
 
 	[Fact]

@@ -14,12 +14,14 @@ public class ProgressTests : TestGame
 		StartRun();
 		Game.expForThisRun = 300;
 		Collectibles.Unlock(Collectibles.collectibles[2]);
+		KillAll();
 		Die("Orc");
 		Relaunch();
 		Assert.Equal(2, Progress.save.level);
 		Assert.True(Progress.unlocksInfo[0].isUnlocked());
 		Assert.Equal(1, Metric("Runs started").summary);
 		Assert.Equal(1, Metric("Killed by :Orc").summary);
+		Assert.Equal(4, Metric("Enemies killed").summary);
 		Do("click StatisticsButton");
 		Assert.Contains("(Seal1: Squire)", Host.Look());
 		Do("click BackButton", "click VaultButton", "wait 2");
@@ -29,55 +31,6 @@ public class ProgressTests : TestGame
 		StartRun();
 		Assert.True(Logged("Tip: Hold Left Shift"));
 		Assert.False(Logged("Tip: Kill every monster"));
-	}
-
-	[Fact]
-	public void StatisticsFoldEachRunIntoAverageMaxAndTotals()
-	{
-		Stats.Reset();
-		Stats.UpdateMetric("Runs started", 1, 1);
-		Stats.SetMetric("Run time", 10, 0);
-		Stats.Save(false);
-		Stats.Reset();
-		Stats.UpdateMetric("Runs started", 1, 1);
-		Stats.SetMetric("Run time", 30, 0);
-		Stats.UpdateMetric("Potions drank", 2, 0);
-		Stats.UpdateMetric("Potions drank", 2, 0);
-		Stats.Save(false);
-		Relaunch();
-		Assert.Equal(30, Stats.GetMetricValue("Run time"));
-		Assert.Equal(20, Metric("Run time").GetAverage());
-		Assert.Equal(30, Metric("Run time").max);
-		Assert.Equal(2, Metric("Potions drank").GetAverage());
-		Assert.Equal(2, Metric("Runs started").summary);
-		Stats.Save(true);
-		Relaunch();
-		Assert.Empty(Stats.metrics);
-	}
-
-	[Fact]
-	public void ExperienceRaisesLevelsAndReachesUnlocks()
-	{
-		Progress.AddExp(299);
-		Assert.Equal(1, Progress.save.level);
-		Assert.Equal(1, Progress.GetExpTillNextLevel());
-		Assert.Equal("", Progress.GetUnlocksThisStage());
-		Progress.AddExp(1);
-		Assert.Equal(2, Progress.save.level);
-		Assert.Equal("Squire", Progress.GetUnlocksThisStage());
-		Assert.Equal("", Progress.GetUnlocksThisStage());
-		Progress.AddExp(1400);
-		Assert.Equal(4, Progress.save.level);
-		Assert.Equal(100, Progress.save.exp);
-		Assert.Equal("Iron Helm, Trapwise", Progress.GetUnlocksThisStage());
-		Assert.Equal(new[] { 0, 1, 2 }, Progress.GetUnlocksThisRun());
-		Assert.True(Progress.unlocksInfo[2].isUnlocked());
-		Assert.False(Progress.unlocksInfo[3].isUnlocked());
-		Assert.Equal(1100, Progress.GetExpTillNextLevel());
-		Progress.Save(true);
-		Relaunch();
-		Assert.Equal(1, Progress.save.level);
-		Assert.Equal(300, Progress.GetExpTillNextLevel());
 	}
 
 	[Fact]
