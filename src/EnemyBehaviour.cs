@@ -539,7 +539,8 @@ public class EnemyBehaviour : MonoBehaviour
 	{
 		toTarget = player.transform.position - transform.position;
 
-		// NightVision skips the distance precheck, and its raycast reaches the player.
+		// NightVision skips the distance precheck, and the raycast then reaches the player however
+		// far.
 		if(HasPerk((int)PerkType.NightVision) || toTarget.magnitude <= viewDistance)
 		{
 			if(!playerController.isDead)
@@ -547,7 +548,7 @@ public class EnemyBehaviour : MonoBehaviour
 				// The ray hits layers 12 and 13. Only a Player-tagged first hit counts as sight,
 				// so anything else on those layers blocks vision.
 				int layerMask = (1 << 12) | (1 << 13);
-				RaycastHit2D hit = Physics2D.Raycast(transform.position, toTarget, HasPerk((int)PerkType.NightVision) ? toTarget.magnitude : viewDistance, layerMask);
+				RaycastHit2D hit = Physics2D.Raycast(transform.position, toTarget, Mathf.Max(viewDistance, toTarget.magnitude), layerMask);
 
 				if(hit && hit.collider.gameObject.tag == "Player")
 				{
