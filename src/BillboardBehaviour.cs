@@ -128,13 +128,14 @@ public class BillboardBehaviour : Singleton<BillboardBehaviour>
 	public void Hide(bool forced = false)
 	{
 		// Hide does nothing before the board has been loaded; a forced hide also clears isLoaded
-		// so the next Launch reloads the data.
+		// so the next Launch reloads the data, and drops a pending delayed launch.
 		if (!isLoaded)
 			return;
 		if (forced)
 		{
 			gameObject.SetActive(false);
 			isLoaded = false;
+			isNeedLaunch = isNeedUpdate = isNeedHide = false;
 		}
 		else
 		{

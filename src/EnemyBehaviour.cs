@@ -530,9 +530,9 @@ public class EnemyBehaviour : MonoBehaviour
 		// 0.02 s fixed step this is 360 / 15 = 24 degrees.
 		float newAngle = 360 / (evasionDuration / Time.fixedDeltaTime);
 		head.transform.Rotate(new Vector3(0, 0, evasionDirection.x > 0 ? -newAngle : newAngle));
-		// evasionDirection is not normalised, so the dodge distance grows with how far the player
-		// was when the dodge started.
-		transform.Translate(evasionDirection * (speed * 1.5f / 1000));
+		// evasionDirection is normalised, so the dodge distance does not depend on how far the
+		// player was when the dodge started.
+		transform.Translate(evasionDirection.normalized * (speed * 1.5f / 1000));
 	}
 
 	protected virtual void LookForPlayer()
@@ -1305,8 +1305,7 @@ public class EnemyBehaviour : MonoBehaviour
 
 	public virtual void LevelUp()
 	{
-		// The cap is checked only on entry. The loop below can still push the level past 20 if
-		// enough experience has built up.
+		// The cap is checked on entry and by the loop below, so the level stops at 20.
 		if(level >= 20)
 		{
 			return;
@@ -1319,7 +1318,7 @@ public class EnemyBehaviour : MonoBehaviour
 
 		// Every surplus step can level up more than once. Each level costs 10% more experience:
 		// 100, then 110, then 121. Experience exactly equal to the cost is spent too.
-		while(exp >= expForLevel)
+		while(exp >= expForLevel && level < 20)
 		{
 			level++;
 			exp = exp - expForLevel;

@@ -19,6 +19,9 @@ public class MonsterInfoBehaviour : MonoBehaviour {
 	public void Start() {
 		perkIcons = new List<GameObject>();
 		isStarted = true;
+		// A fresh icon list draws every perk again from the first slot, also when Unity's Start
+		// follows a SetMonster.
+		lastPerkCount = 0;
 	}
 
 	public void SetMonster(EnemyBehaviour newMonster) {

@@ -256,7 +256,7 @@ public class RTInterface : Singleton<RTInterface> {
 					heart.sprite = groups[4];
 				} else {
 					heart.color = new Color(1f, 1f, 1f, 0f);
-					return;
+					continue;
 				}
 				// After a partial heart, the running total jumps to health so later hearts fall to
 				// empty.

@@ -50,9 +50,8 @@ public class StatisticsPanel : MonoBehaviour {
 		}
 	}
 
-	void FixedUpdate() {
-		// Escape reads key-down inside FixedUpdate, so a press may be missed or doubled depending
-		// on frame timing.
+	void Update() {
+		// Escape reads key-down once a frame, as key-down lasts one frame.
 		if (Input.GetKeyDown(KeyCode.Escape)) { Back(); }
 	}
 

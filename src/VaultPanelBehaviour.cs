@@ -18,7 +18,7 @@ public class VaultPanelBehaviour : MonoBehaviour {
 		isShown = true;
 	}
 
-	public void FixedUpdate() {
+	public void Update() {
 		// The panel stays at least minimalDuration seconds and needs a player present.
 		if (!isShown || Time.time < launchedTS + minimalDuration || !GameObject.FindWithTag("Player")) { return; }
 		// The player position is recorded on the first eligible step; any later move closes the

@@ -53,8 +53,9 @@ public abstract class WeaponController : MonoBehaviour
         weapon = transform.FindChild("weapon").gameObject;
         player = GameObject.FindWithTag("Player").GetComponent<PlayerController>();
 
-        // A non-zero currentResource set beforehand is kept. Even so, the ChangeToGrade call at
-        // the end then resets it to the grade's full resource.
+        // A non-zero currentResource set beforehand is kept over the grade's full resource that
+        // the ChangeToGrade call at the end gives.
+        float presetResource = currentResource;
         if (currentResource == 0)
         {
             currentResource = resource;
@@ -75,6 +76,7 @@ public abstract class WeaponController : MonoBehaviour
         }
 
         ChangeToGrade(currentGradeId);
+        if (presetResource != 0) currentResource = presetResource;
     }
 
     public virtual void Charge()

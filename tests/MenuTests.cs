@@ -202,6 +202,15 @@ public class MenuTests : TestGame
 		Do("wait 3");
 		Assert.True(Logged("Level generated"));
 		Assert.Equal(100, Player.health);
+		// A restart while the finished level's board waits to show: resuming a later pause does
+		// not replay that board.
+		KillAll();
+		Player.transform.position = Portal.transform.position;
+		Do("wait 0.1", "press Escape", "click RestartGameButton", "wait 3");
+		AudioSource boardUpdate = Get("MonsterInfoPanel").GetComponent<AudioSource>();
+		int plays = boardUpdate.playCount;
+		Do("press Escape", "press Escape", "wait 0.1");
+		Assert.Equal(plays, boardUpdate.playCount);
 	}
 
 	[Fact]

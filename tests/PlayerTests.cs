@@ -7,6 +7,9 @@ public class PlayerTests : TestGame
 {
 	void LevelTime(float seconds) => Until(() => Game.GetLevelTime() >= seconds, seconds);
 
+	// The player as the scene sets him up, before a run creates him.
+	static PlayerController PlayerPrefab => Singleton<LevelGenerator>.Instance.playerPrefab.GetComponent<PlayerController>();
+
 	// The first level without inner walls, traps or pick-ups; the player in the middle, aiming
 	// right; the first enemies stand still at these x offsets from him, the others are gone.
 	EnemyBehaviour[] Arena(params float[] offsets)
@@ -127,12 +130,13 @@ public class PlayerTests : TestGame
 	[Fact]
 	public void BladeSparesEnemiesThatDoNotSeeAndWearsDownBreaksAndUpgrades()
 	{
+		PlayerPrefab.startWeapon.GetComponent<WeaponController>().currentResource = 20;
 		EnemyBehaviour enemy = Arena(1.5f)[0];
 		enemy.viewDistance = 0;
 		WeaponController sword = Player.weaponController;
 		Do("hold Mouse0 0.6", "wait 0.4");
 		Assert.Equal(40, Hp(enemy));
-		Assert.Equal(30, sword.currentResource);
+		Assert.Equal(20, sword.currentResource);
 		enemy.viewDistance = 8;
 		sword.currentResource = 1;
 		Do("wait 0.1", "hold Mouse0 0.6", "wait 0.4");
@@ -162,8 +166,8 @@ public class PlayerTests : TestGame
 	[Fact]
 	public void CrossbowShootsOneStunningBoltThenReloads()
 	{
+		PlayerPrefab.startSecondary = Weapon(7);
 		EnemyBehaviour enemy = Arena(3)[0];
-		Player.ChangeSecondary(Weapon(7));
 		Do("press Mouse1", "wait 1.1", "hold Mouse1 0.6", "wait 0.3");
 		Assert.Equal(40 - 25, Hp(enemy));
 		Assert.Equal("7 bolts", Text("SecondaryWeaponAmmo"));
