@@ -4,12 +4,6 @@ using Xunit;
 
 public class FlowTests : TestGame
 {
-	void EnterPortal()
-	{
-		Player.transform.position = Portal.transform.position;
-		Do("wait 0.1");
-	}
-
 	void FinishLevel(int levelsCompleted)
 	{
 		Game.levelsCompleted = levelsCompleted;

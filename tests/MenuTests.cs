@@ -205,8 +205,8 @@ public class MenuTests : TestGame
 		// A restart while the finished level's board waits to show: resuming a later pause does
 		// not replay that board.
 		KillAll();
-		Player.transform.position = Portal.transform.position;
-		Do("wait 0.1", "press Escape", "click RestartGameButton", "wait 3");
+		EnterPortal();
+		Do("press Escape", "click RestartGameButton", "wait 3");
 		AudioSource boardUpdate = Get("MonsterInfoPanel").GetComponent<AudioSource>();
 		int plays = boardUpdate.playCount;
 		Do("press Escape", "press Escape", "wait 0.1");

@@ -88,6 +88,12 @@ public abstract class TestGame : IDisposable
 			enemy.GetDamage(10000, 0);
 	}
 
+	protected void EnterPortal()
+	{
+		Player.transform.position = Portal.transform.position;
+		Do("wait 0.1");
+	}
+
 	protected void Die(string killer)
 	{
 		Player.Damage(1000, killer);
