@@ -225,7 +225,7 @@ public static class Host
 		if (panel.name == "HealthPanel" || panel.name == "HealthMorePanel")
 		{
 			StringBuilder hearts = new StringBuilder();
-			RTInterface rt = Singleton<RTInterface>.Instance;
+			RTInterface rt = RTInterface.Instance;
 			foreach (Image heart in panel.GetComponentsInChildren<Image>())
 			{
 				int fill = Math.Max(Array.IndexOf(rt.hearts, heart.sprite), Array.IndexOf(rt.topHearts, heart.sprite));

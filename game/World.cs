@@ -19,10 +19,10 @@ public static class World
 
 	public static void Describe(StringBuilder s)
 	{
-		GameController game = Singleton<GameController>.Instance;
+		GameController game = GameController.Instance;
 		if (game == null || !game.isGameLaunched)
 			return;
-		StageHelper stages = Singleton<StageHelper>.Instance;
+		StageHelper stages = StageHelper.Instance;
 		s.AppendLine("Run: level " + game.GetLevelNumber() + " of " + game.maxLevels + ", stage " + (stages.GetCurrentStageNumber() + 1)
 			+ ", level time " + N(Mathf.Floor(game.GetLevelTime())) + " s (par " + stages.GetCurrentStage().parTime + " s), run exp " + game.expForThisRun
 			+ (game.isEnteringTheVault ? ", in the vault" : "") + (game.isControlDisabled() ? ", controls off" : ""));
@@ -48,7 +48,7 @@ public static class World
 				+ " at " + P(go.transform.position) + (bar != null ? ", health " + N(Mathf.Max(bar.current, 0)) + "/" + N(bar.max) : "")
 				+ (enemy.isDead ? ", dead" : ", alive") + (enemy.isPlayerSeen ? ", sees you" : "") + (perks != "" ? ", perks: " + perks : ""));
 		}
-		PortalBehaviour portal = Singleton<PortalBehaviour>.Instance;
+		PortalBehaviour portal = PortalBehaviour.Instance;
 		s.AppendLine("Portal at " + P(portal.transform.position) + (portal.isActive ? ": open" : ": closed"));
 		foreach (GameObject bag in GameObject.FindGameObjectsWithTag("Bag"))
 			s.AppendLine("Bag at " + P(bag.transform.position));
@@ -86,7 +86,7 @@ public static class World
 			cells[Cell(w.transform.position)] = 'w';
 		foreach (GameObject bag in GameObject.FindGameObjectsWithTag("Bag"))
 			cells[Cell(bag.transform.position)] = 'b';
-		PortalBehaviour portal = Singleton<PortalBehaviour>.Instance;
+		PortalBehaviour portal = PortalBehaviour.Instance;
 		cells[Cell(portal.transform.position)] = portal.isActive ? 'O' : 'o';
 		foreach (GameObject go in GameObject.FindGameObjectsWithTag("Enemy"))
 			cells[Cell(go.transform.position)] = go.GetComponent<EnemyBehaviour>().isDead ? 'x' : 'E';

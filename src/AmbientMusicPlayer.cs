@@ -32,7 +32,7 @@ public class AmbientMusicPlayer : Singleton<AmbientMusicPlayer>
 
 	void Update ()
 	{
-		if (isQuiet && !Singleton<MainMenu>.Instance.isPaused) {
+		if (isQuiet && !MainMenu.Instance.isPaused) {
 			GetComponent<AudioSource> ().volume = normalVolume;
 			isQuiet = false;
 		}

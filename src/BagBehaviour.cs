@@ -31,7 +31,7 @@ public class BagBehaviour : MonoBehaviour
 		// 0 heart, 1 agility, 2 speed, 3 two potions, 4 larger bottle, 5 repair or upgrade, 6 ammo.
 		// A larger bottle needs the HUD's bottle set for the new size (bottles[maxPotions - 2]).
 		List<int> choices = new List<int> () { 0, 1, 2, 3, 5 };
-		if (player.maxPotions - 2 + potionsUpgrade < Singleton<RTInterface>.Instance.bottles.Length)
+		if (player.maxPotions - 2 + potionsUpgrade < RTInterface.Instance.bottles.Length)
 			choices.Add (4);
 		if (player.secondaryWeapon && player.secondaryWeaponController.isRechargable)
 			choices.Add (6);

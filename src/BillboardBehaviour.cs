@@ -89,7 +89,7 @@ public class BillboardBehaviour : Singleton<BillboardBehaviour>
 			foreach (MonsterInfoBehaviour info in monsterInfos)
 				info.UpdateInfo();
 
-			newExpText.GetComponent<Text>().text = "+" + Singleton<GameController>.Instance.expForLastLevel;
+			newExpText.GetComponent<Text>().text = "+" + GameController.Instance.expForLastLevel;
 			newExpText.GetComponent<Animator>().Play("BillboardExpCounterClip");
 			// The total experience text changes one second after the per-level gain is shown.
 			Invoke("UpdateTotalExp", 1f);
@@ -121,7 +121,7 @@ public class BillboardBehaviour : Singleton<BillboardBehaviour>
 
 	private void UpdateTotalExp()
 	{
-		totalExpText.GetComponent<Text>().text = Singleton<GameController>.Instance.expForThisRun.ToString();
+		totalExpText.GetComponent<Text>().text = GameController.Instance.expForThisRun.ToString();
 		totalExpText.GetComponent<Animator>().Play("BillboardElementChange");
 	}
 

@@ -23,11 +23,11 @@ public class CollectibleBehaviour : MonoBehaviour
 			// Overlaps come every step while the player stays, so only one after a gap of more
 			// than a step means the player has just stepped on.
 			if (Time.time - lastOverlapTS > Time.fixedDeltaTime * 1.5f)
-				Singleton<MainMenu>.Instance.ShowVaultPanel (collectible);
+				MainMenu.Instance.ShowVaultPanel (collectible);
 			lastOverlapTS = Time.time;
 		} else {
-			Singleton<CollectibleHelper>.Instance.Unlock (collectible);
-			Singleton<BillboardBehaviour>.Instance.collectibleThisLevel = true;
+			CollectibleHelper.Instance.Unlock (collectible);
+			BillboardBehaviour.Instance.collectibleThisLevel = true;
 			Destroy (gameObject);
 		}
 	}

@@ -29,13 +29,13 @@ public class DOT
 		
 		switch(type) {
 		case DOT_ACID:
-			icon = Singleton<AdditionalSpritesHelper>.Instance.icon_acid;
+			icon = AdditionalSpritesHelper.Instance.icon_acid;
 			break;
 		case DOT_BLEED:
-			icon = Singleton<AdditionalSpritesHelper>.Instance.icon_bleed;
+			icon = AdditionalSpritesHelper.Instance.icon_bleed;
 			break;
 		default:
-			icon = Singleton<AdditionalSpritesHelper>.Instance.icon_bleed;
+			icon = AdditionalSpritesHelper.Instance.icon_bleed;
 			break;
 		}
 	}

@@ -31,7 +31,7 @@ public class ExitSplashBehaviour : MonoBehaviour
 					color.a = 1.0f;
 					img.color = color;
 
-					Singleton<MainMenu>.Instance.StartMenuPanel.SetActive(false);
+					MainMenu.Instance.StartMenuPanel.SetActive(false);
 				}
 			}
 		}

@@ -56,7 +56,7 @@ public class GameController : Singleton<GameController>
 	void Start ()
 	{
 		// The portal's scene position is kept so that Restart can rebuild the level around it.
-		defaultPortalPosition = Singleton<PortalBehaviour>.Instance.transform.position;
+		defaultPortalPosition = PortalBehaviour.Instance.transform.position;
 		sunlight = GameObject.Find("Sunlight");
 		
 	}
@@ -74,9 +74,9 @@ public class GameController : Singleton<GameController>
 			isRebuildingLevel = true;
 			rebuildingStartedTS = Time.time;
 			if (!isEnteringTheVault) {
-				Singleton<LevelGenerator>.Instance.GenerateLevel (false);
+				LevelGenerator.Instance.GenerateLevel (false);
 			} else {
-				Singleton<LevelGenerator>.Instance.GenerateVault ();
+				LevelGenerator.Instance.GenerateVault ();
 			}
 		}
 	}
@@ -92,15 +92,15 @@ public class GameController : Singleton<GameController>
 			levelStartedTS = Time.time;
 		}
 		if (isGameLaunched && !isGameInitialized) {
-			Singleton<StatisticsHelper>.Instance.Reset ();
-			Singleton<StatisticsHelper>.Instance.UpdateMetric ("Runs started", 1, 1);
+			StatisticsHelper.Instance.Reset ();
+			StatisticsHelper.Instance.UpdateMetric ("Runs started", 1, 1);
 			isGameInitialized = true;
 		}
 		if (Input.GetKeyDown (KeyCode.LeftShift) || GamepadHelper.ZoomOut ()) {
-			Singleton<CameraBehaviour>.Instance.SetZoom (false, 0);
+			CameraBehaviour.Instance.SetZoom (false, 0);
 		}
 		if (Input.GetKeyUp (KeyCode.LeftShift) || GamepadHelper.ZoomIn ()) {
-			Singleton<CameraBehaviour>.Instance.SetZoom (true, 0);
+			CameraBehaviour.Instance.SetZoom (true, 0);
 		}
 
 		if (Input.GetKeyDown (KeyCode.N))
@@ -125,7 +125,7 @@ public class GameController : Singleton<GameController>
 		if (isRebuildingLevel && Time.time - rebuildingStartedTS >= rebuildDuration) {
 			isRebuildingLevel = false;
 
-			Singleton<CameraBehaviour>.Instance.SetZoom (true, 1f);
+			CameraBehaviour.Instance.SetZoom (true, 1f);
 			levelStartedTS = Time.time;
 			// Enemies are revived only from the second level on.
 			if (levelsCompleted > 0) {
@@ -135,15 +135,15 @@ public class GameController : Singleton<GameController>
 					en.GetComponent<EnemyBehaviour> ().Revive (true);
 				}
 
-				Singleton<AdviceHelper>.Instance.SetPause (2);
-				Singleton<AdviceHelper>.Instance.ShowAdvice ("SecondLevel");
+				AdviceHelper.Instance.SetPause (2);
+				AdviceHelper.Instance.ShowAdvice ("SecondLevel");
 
-				if (Random.Range (0, 100) < Singleton<StageHelper>.Instance.GetCurrentStage ().bagChance) {
-					Singleton<AdviceHelper>.Instance.ShowAdvice ("BagOnLevel");
+				if (Random.Range (0, 100) < StageHelper.Instance.GetCurrentStage ().bagChance) {
+					AdviceHelper.Instance.ShowAdvice ("BagOnLevel");
 
 					// A roll above doubleBagChance gives one bag. Otherwise the first carrier is
 					// removed from the list, so the second bag always goes to a different enemy.
-					if (Random.Range (0, 100) > Singleton<StageHelper>.Instance.GetCurrentStage ().doubleBagChance)
+					if (Random.Range (0, 100) > StageHelper.Instance.GetCurrentStage ().doubleBagChance)
 						enemies [Random.Range (0, enemies.Count)].GetComponent<EnemyBehaviour> ().CarryBag ();
 					else {
 						int rnd = Random.Range (0, enemies.Count);
@@ -155,28 +155,28 @@ public class GameController : Singleton<GameController>
 				
 			}
 			if (isEnteringTheVault) {
-				Singleton<PortalBehaviour>.Instance.Activate ();
+				PortalBehaviour.Instance.Activate ();
 			} else {
-				Singleton<PortalBehaviour>.Instance.Deactivate ();
+				PortalBehaviour.Instance.Deactivate ();
 				if (levelsCompleted == 0) {
-					Singleton<MainMenu>.Instance.ShowInterface ();
-					Singleton<BillboardBehaviour>.Instance.LoadBillboard ();
-                    Singleton<MainMenu>.Instance.PauseMenuPanel.GetComponent<PauseMenu>().UpdateSeals();
+					MainMenu.Instance.ShowInterface ();
+					BillboardBehaviour.Instance.LoadBillboard ();
+                    MainMenu.Instance.PauseMenuPanel.GetComponent<PauseMenu>().UpdateSeals();
                 }
 			}
-			Singleton<AdviceHelper>.Instance.ShowAdvice ("HelloWorld");
-			Singleton<AdviceHelper>.Instance.ShowAdvice ("LookAround");
+			AdviceHelper.Instance.ShowAdvice ("HelloWorld");
+			AdviceHelper.Instance.ShowAdvice ("LookAround");
 		}
 	}
 
 	public void EnemyDead ()
 	{
-		Singleton<StatisticsHelper>.Instance.UpdateMetric ("Enemies killed", 1, 0);
+		StatisticsHelper.Instance.UpdateMetric ("Enemies killed", 1, 0);
 		enemyDeadCount++;
 		// The portal opens only when the dead count exactly equals enemyCount. EnemyRevived lowers
 		// the count, so a revived enemy must be killed again.
 		if (enemyDeadCount == enemyCount) {
-			Singleton<PortalBehaviour>.Instance.Activate ();
+			PortalBehaviour.Instance.Activate ();
 		}
 	}
 
@@ -187,8 +187,8 @@ public class GameController : Singleton<GameController>
 
 	public void Restart ()
 	{
-		Singleton<LevelGenerator>.Instance.RebuildLevel (defaultPortalPosition, rebuildDuration);
-		Singleton<CameraBehaviour>.Instance.SetZoom (false, 0.2f);
+		LevelGenerator.Instance.RebuildLevel (defaultPortalPosition, rebuildDuration);
+		CameraBehaviour.Instance.SetZoom (false, 0.2f);
 		isRebuildingLevel = true;
 		rebuildingStartedTS = Time.time;
 		isRestartingLevel = true;
@@ -204,14 +204,14 @@ public class GameController : Singleton<GameController>
 		enemyCount = 0;
 		forceControlDisabling = false;
 		gameFinished = false;
-		Singleton<StatisticsHelper>.Instance.Reset ();
-		Singleton<StatisticsHelper>.Instance.UpdateMetric ("Runs started", 1, 1);
-		Singleton<PortalBehaviour>.Instance.Deactivate ();
-		Singleton<MainMenu>.Instance.HUD.SetLevel (-1);
+		StatisticsHelper.Instance.Reset ();
+		StatisticsHelper.Instance.UpdateMetric ("Runs started", 1, 1);
+		PortalBehaviour.Instance.Deactivate ();
+		MainMenu.Instance.HUD.SetLevel (-1);
 		if (GameObject.Find ("HUDCanvas")) {
-			Singleton<BillboardBehaviour>.Instance.Hide (true);
+			BillboardBehaviour.Instance.Hide (true);
 		}
-		Singleton<AmbientMusicPlayer>.Instance.SetMusic (Singleton<MainMenu>.Instance.startMusic);
+		AmbientMusicPlayer.Instance.SetMusic (MainMenu.Instance.startMusic);
 		isGameOver = false;
 	}
 
@@ -219,18 +219,18 @@ public class GameController : Singleton<GameController>
 	{
 		if (isEnteringTheVault) {
 			isEnteringTheVault = false;
-			Singleton<AmbientMusicPlayer>.Instance.SetMusic (Singleton<MainMenu>.Instance.startMusic);
+			AmbientMusicPlayer.Instance.SetMusic (MainMenu.Instance.startMusic);
 			Restart ();
 			return;
 		} else {
-			Singleton<StatisticsHelper>.Instance.UpdateMetric ("Levels completed", 1, 0);
-			expForLastLevel = Singleton<StageHelper>.Instance.GetCurrentStage ().expPerLevel;
-			if (GetLevelTime () <= Singleton<StageHelper>.Instance.GetCurrentStage ().parTime) {
+			StatisticsHelper.Instance.UpdateMetric ("Levels completed", 1, 0);
+			expForLastLevel = StageHelper.Instance.GetCurrentStage ().expPerLevel;
+			if (GetLevelTime () <= StageHelper.Instance.GetCurrentStage ().parTime) {
 				// Example: 100 exp per level with a par-time bonus of 1.5 gives 150. FloorToInt
 				// drops any fraction.
-				expForLastLevel = Mathf.FloorToInt (expForLastLevel * Singleton<ProgressionHelper>.Instance.expBonusForParTime);
+				expForLastLevel = Mathf.FloorToInt (expForLastLevel * ProgressionHelper.Instance.expBonusForParTime);
 				Debug.Log ("Par time!");
-				BillboardBehaviour bb = Singleton<BillboardBehaviour>.Instance;
+				BillboardBehaviour bb = BillboardBehaviour.Instance;
 				bb.parTimeThisLevel = true;
 				// The heal waits until the billboard has launched and updated, so it lands after
 				// the level summary appears.
@@ -242,7 +242,7 @@ public class GameController : Singleton<GameController>
 			levelFinishedTS = Time.time;
 			isFinishingLevel = true;
 			levelsCompleted++;
-			Singleton<MainMenu>.Instance.HUD.SetLevel (levelsCompleted);
+			MainMenu.Instance.HUD.SetLevel (levelsCompleted);
 
 			if (levelsCompleted >= maxLevels) {
 				// On the final level, only the exp not already granted at stage changes is added,
@@ -250,10 +250,10 @@ public class GameController : Singleton<GameController>
 				int addexp = expForThisRun - givedExp;
 
 				Debug.Log ("You've got " + addexp + " exp for this stage!");
-				Singleton<ProgressionHelper>.Instance.AddExp (addexp);
+				ProgressionHelper.Instance.AddExp (addexp);
 				givedExp = expForThisRun;
 			} else {
-				Singleton<CameraBehaviour>.Instance.SetZoom (false, 0);
+				CameraBehaviour.Instance.SetZoom (false, 0);
 				TorchBehaviour[] torches = GameObject.Find ("LevelObjects").GetComponentsInChildren<TorchBehaviour> ();
 				foreach (TorchBehaviour tb in torches) {
 					tb.Clean ();
@@ -265,21 +265,21 @@ public class GameController : Singleton<GameController>
 				// A change of stage number marks a stage boundary. Exp earned since the last grant
 				// is paid out, and givedExp records it. For example, 900 earned with 400 already
 				// given pays 500.
-				if (lastStageID != Singleton<StageHelper>.Instance.GetCurrentStageNumber ()) {
+				if (lastStageID != StageHelper.Instance.GetCurrentStageNumber ()) {
 					int addexp = expForThisRun - givedExp;
 					Debug.Log ("You've got " + addexp + " exp for this stage!");
-					Singleton<ProgressionHelper>.Instance.AddExp (addexp);
+					ProgressionHelper.Instance.AddExp (addexp);
 					givedExp = expForThisRun;
 
-					string newUnlock = Singleton<ProgressionHelper>.Instance.GetUnlocksThisStage ();
+					string newUnlock = ProgressionHelper.Instance.GetUnlocksThisStage ();
 
 					if (newUnlock != string.Empty) {
 						Debug.Log ("You've unlocked " + newUnlock + "!");
 					}
 
-					lastStageID = Singleton<StageHelper>.Instance.GetCurrentStageNumber ();
-					Singleton<BillboardBehaviour>.Instance.isBetweenStages = true;
-					Singleton<MainMenu>.Instance.ChangeStages ();
+					lastStageID = StageHelper.Instance.GetCurrentStageNumber ();
+					BillboardBehaviour.Instance.isBetweenStages = true;
+					MainMenu.Instance.ChangeStages ();
 					// Stage changes use the longer finishing duration. It is set before the Invoke
 					// so the music change uses the same delay as the level transition.
 					levelFinishingDuration = stageFinishingDuration;
@@ -290,7 +290,7 @@ public class GameController : Singleton<GameController>
 				else
 					levelFinishingDuration = regularFinishingDuration;
 				// Surviving enemies are levelled up at every regular level end.
-				Singleton<BillboardBehaviour>.Instance.Launch (true);
+				BillboardBehaviour.Instance.Launch (true);
 				GameObject[] enemies = GameObject.FindGameObjectsWithTag ("Enemy");
 				foreach (GameObject en in enemies) {
 					en.GetComponent<EnemyBehaviour> ().LevelUp ();
@@ -301,7 +301,7 @@ public class GameController : Singleton<GameController>
 	}
 
 	public void ChangeMusic(){
-		Singleton<StageHelper>.Instance.ChangeMusic ();
+		StageHelper.Instance.ChangeMusic ();
 	}
 
 	public void ParTimeHeal(){
@@ -319,16 +319,16 @@ public class GameController : Singleton<GameController>
 				return;
 			}
 			forceControlDisabling = true;
-			Singleton<StatisticsHelper>.Instance.SetMetric ("Run time", GetRunTime(), 0);
+			StatisticsHelper.Instance.SetMetric ("Run time", GetRunTime(), 0);
 			int addexp = expForThisRun - givedExp;
-			Singleton<ProgressionHelper>.Instance.AddExp (addexp);
-			Singleton<MainMenu>.Instance.GameOverPanel.SetActive (true);
-			Singleton<GameOverView>.Instance.Launch (true);
+			ProgressionHelper.Instance.AddExp (addexp);
+			MainMenu.Instance.GameOverPanel.SetActive (true);
+			GameOverView.Instance.Launch (true);
 
-			Singleton<StatisticsHelper>.Instance.Save (false);
+			StatisticsHelper.Instance.Save (false);
 			isFinishingLevel = true;
 			gameFinished = true;
-			Singleton<AmbientMusicPlayer>.Instance.SetMusic (gameFinishMusic);
+			AmbientMusicPlayer.Instance.SetMusic (gameFinishMusic);
 			return;
 		}
 		List<GameObject> splashes = new List<GameObject> ();
@@ -362,16 +362,16 @@ public class GameController : Singleton<GameController>
 			GetNextCollectibleLevel ();
 		// A collectible is placed only while locked collectibles remain. The target advances only
 		// when one is actually placed.
-		bool withCollectible = GetLevelNumber () == nextCollectibleLevel && Singleton<CollectibleHelper>.Instance.GetNumberOfLocked () > 0;
+		bool withCollectible = GetLevelNumber () == nextCollectibleLevel && CollectibleHelper.Instance.GetNumberOfLocked () > 0;
 		if (withCollectible)
 			GetNextCollectibleLevel ();
-		Singleton<LevelGenerator>.Instance.GenerateLevel (withCollectible);
+		LevelGenerator.Instance.GenerateLevel (withCollectible);
 		// The tile set is updated after generation so that the new objects are included.
 		UpdateTileSet ();
 	}
 	private void GetNextCollectibleLevel(){
 		if (nextCollectibleLevel == 0) {
-		    if (Singleton<CollectibleHelper>.Instance.GetNumberOfUnlocked() == 0)
+		    if (CollectibleHelper.Instance.GetNumberOfUnlocked() == 0)
 		        nextCollectibleLevel = 5;
 		    else
 		        nextCollectibleLevel = Random.Range(5, 8);
@@ -384,13 +384,13 @@ public class GameController : Singleton<GameController>
 	{
 		GetComponent<AudioSource> ().Play ();
 		int addexp = expForThisRun - givedExp;
-		Singleton<StatisticsHelper>.Instance.SetMetric ("Run time", GetRunTime (), 0);
-		Singleton<ProgressionHelper>.Instance.AddExp (addexp);
-		Singleton<MainMenu>.Instance.GameOverPanel.SetActive (true);
-		Singleton<GameOverView>.Instance.killerName = killer;
-		Singleton<GameOverView>.Instance.Launch (false);
-		Singleton<AmbientMusicPlayer>.Instance.SetMusic (gameOverMusic);
-		Singleton<StatisticsHelper>.Instance.Save (false);
+		StatisticsHelper.Instance.SetMetric ("Run time", GetRunTime (), 0);
+		ProgressionHelper.Instance.AddExp (addexp);
+		MainMenu.Instance.GameOverPanel.SetActive (true);
+		GameOverView.Instance.killerName = killer;
+		GameOverView.Instance.Launch (false);
+		AmbientMusicPlayer.Instance.SetMusic (gameOverMusic);
+		StatisticsHelper.Instance.Save (false);
 		isGameOver = true;
 	}
 
@@ -446,7 +446,7 @@ public class GameController : Singleton<GameController>
 		LevelObjectBehaviour[] objects = GameObject.Find ("Objects").GetComponentsInChildren<LevelObjectBehaviour> ();
 		foreach (LevelObjectBehaviour obj in objects) {
 			// A nonzero n overrides the stage's tile set. The N key uses this to force tile set 1.
-			obj.ChangeTileSet ((n != 0 ? n : Singleton<StageHelper>.Instance.GetCurrentStage ().tileSetId));
+			obj.ChangeTileSet ((n != 0 ? n : StageHelper.Instance.GetCurrentStage ().tileSetId));
 		}
 	}
 

@@ -134,14 +134,14 @@ public class GameOverView : Singleton<GameOverView>
 			foreach(Transform child in infoPanel.transform.FindChild("SealsPanel"))
 				child.gameObject.SetActive(false);
 
-			List<int> idsList =  Singleton<ProgressionHelper>.Instance.GetUnlocksThisRun();
+			List<int> idsList =  ProgressionHelper.Instance.GetUnlocksThisRun();
 			if (idsList.Count > 0)
 			{
 				GameObject unlocksBlock = infoPanel.transform.FindChild("SealsPanel/SealsBlock" + idsList.Count).gameObject;
 				unlocksBlock.SetActive(true);
 				foreach(Transform sealImage in unlocksBlock.transform)
 				{
-					UnlockInfo info = Singleton<ProgressionHelper>.Instance.unlocksInfo[idsList[0]];
+					UnlockInfo info = ProgressionHelper.Instance.unlocksInfo[idsList[0]];
 					idsList.RemoveAt(0);
 
 					sealImage.gameObject.GetComponent<UnityEngine.UI.Image>().sprite = info.seal;	
@@ -152,7 +152,7 @@ public class GameOverView : Singleton<GameOverView>
 
 			Text levelScoreText = infoPanel.transform.FindChild("LevelScore").gameObject.GetComponent<Text>();
 			Text timeScoreText = infoPanel.transform.FindChild("TimeScore").gameObject.GetComponent<Text>();
-			float time = Singleton<StatisticsHelper>.Instance.GetMetricValue("Run time");
+			float time = StatisticsHelper.Instance.GetMetricValue("Run time");
 			if (time < 60)
 			{
 				timeScoreText.text = "Spent time: " + (time) + " s";
@@ -165,25 +165,25 @@ public class GameOverView : Singleton<GameOverView>
 				float s = Mathf.Floor(time % 60);
 				timeScoreText.text = "Spent time: " + m + " m " + s + " s";
 			}
-			levelScoreText.text = "Levels completed: " + Singleton<StatisticsHelper>.Instance.GetMetricValue("Levels completed");
+			levelScoreText.text = "Levels completed: " + StatisticsHelper.Instance.GetMetricValue("Levels completed");
 
-			Singleton<MainMenu>.Instance.EventSystem.GetComponent<EventSystem>().SetSelectedGameObject(GameObject.Find("RestartButton"));
-			Singleton<MainMenu>.Instance.StartMenuPanel.SetActive(false);
+			MainMenu.Instance.EventSystem.GetComponent<EventSystem>().SetSelectedGameObject(GameObject.Find("RestartButton"));
+			MainMenu.Instance.StartMenuPanel.SetActive(false);
 		}
 	}
 
 	public void Restart()
 	{
-		Singleton<GameController>.Instance.Restart();
+		GameController.Instance.Restart();
 		gameObject.SetActive(false);
 		Cursor.visible = false;
-		Singleton<MainMenu>.Instance.gameObject.GetComponent<Image>().color = new Color(0, 0, 0, 0);
+		MainMenu.Instance.gameObject.GetComponent<Image>().color = new Color(0, 0, 0, 0);
 	}
 
 	public void GoToMainMenu()
 	{
 		// Returning to the menu reloads the current scene rather than switching panels.
 		Application.LoadLevel(Application.loadedLevel);
-		Singleton<MainMenu>.Instance.EventSystem.GetComponent<EventSystem>().SetSelectedGameObject(GameObject.Find("GameButton"));
+		MainMenu.Instance.EventSystem.GetComponent<EventSystem>().SetSelectedGameObject(GameObject.Find("GameButton"));
 	}
 }

@@ -40,7 +40,7 @@ public class LevelGenerator : Singleton<LevelGenerator>
 		int blocks = BuildWalls ();
 		PlaceTorches ();
 		PlacePlayer ();
-		Singleton<PortalBehaviour>.Instance.transform.position = TakeFreeCell (farDistance);
+		PortalBehaviour.Instance.transform.position = TakeFreeCell (farDistance);
 
 		// The enemies are created once a run and moved on later levels.
 		GameObject[] enemies = GameObject.FindGameObjectsWithTag ("Enemy");
@@ -54,7 +54,7 @@ public class LevelGenerator : Singleton<LevelGenerator>
 
 		if (withCollectible) {
 			GameObject go = Spawn (collectiblePrefab, TakeFreeCell (0), "LevelObjects");
-			go.GetComponent<CollectibleBehaviour> ().collectible = Singleton<CollectibleHelper>.Instance.GetRandomLocked ();
+			go.GetComponent<CollectibleBehaviour> ().collectible = CollectibleHelper.Instance.GetRandomLocked ();
 		}
 		// Traps move under "Traps" themselves.
 		for (int i = 0; i < trapsPerLevel; i++)
@@ -76,12 +76,12 @@ public class LevelGenerator : Singleton<LevelGenerator>
 		ClearLevel ();
 		ResetCells ();
 		// The portal stays where the scene has it.
-		Vector3 portal = Singleton<PortalBehaviour>.Instance.transform.position;
+		Vector3 portal = PortalBehaviour.Instance.transform.position;
 		used [Mathf.RoundToInt (portal.x + (width - 1) / 2f), Mathf.RoundToInt (portal.y + (height - 1) / 2f)] = true;
 
 		// The exhibits stand two cells apart in a row near the top wall; a full row goes on two
 		// cells lower.
-		List<Collectible> unlocked = Singleton<CollectibleHelper>.Instance.GetUnlocked ();
+		List<Collectible> unlocked = CollectibleHelper.Instance.GetUnlocked ();
 		int perRow = (width - 4) / 2;
 		List<Vector3> exhibits = new List<Vector3> ();
 		for (int i = 0; i < unlocked.Count; i++) {
@@ -110,7 +110,7 @@ public class LevelGenerator : Singleton<LevelGenerator>
 			Destroy (enemy);
 		foreach (GameObject player in GameObject.FindGameObjectsWithTag ("Player"))
 			Destroy (player);
-		Singleton<PortalBehaviour>.Instance.transform.position = portalPosition;
+		PortalBehaviour.Instance.transform.position = portalPosition;
 	}
 
 	void ClearLevel ()

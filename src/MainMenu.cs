@@ -62,7 +62,7 @@ public class MainMenu : Singleton<MainMenu>
 
 		HideInterface();
 		isInMainMenu = true;
-		Singleton<AmbientMusicPlayer>.Instance.SetMusic(music);
+		AmbientMusicPlayer.Instance.SetMusic(music);
 		Cursor.visible = true;
 
 		loadedTS = Time.time;
@@ -74,9 +74,9 @@ public class MainMenu : Singleton<MainMenu>
 		// vault it reloads the scene instead.
 		if (Input.GetKeyUp(KeyCode.Escape) || GamepadHelper.Start())
 		{
-			if (!isPaused && !isInMainMenu && !Singleton<GameController>.Instance.isGameOver)
+			if (!isPaused && !isInMainMenu && !GameController.Instance.isGameOver)
 			{
-				if (Singleton<GameController>.Instance.isEnteringTheVault)
+				if (GameController.Instance.isEnteringTheVault)
 				{
 					Application.LoadLevel(Application.loadedLevel);
 					return;
@@ -85,7 +85,7 @@ public class MainMenu : Singleton<MainMenu>
 				{
 					// The results board is shown together with the pause menu, but only while the
 					// HUD exists; GameObject.Find skips inactive objects.
-					Singleton<BillboardBehaviour>.Instance.Launch();
+					BillboardBehaviour.Instance.Launch();
 				}
 				PauseGame();
 				// The return stops the same key press from unpausing straight away in the block
@@ -109,7 +109,7 @@ public class MainMenu : Singleton<MainMenu>
 
 		// On the first start, while the saved level is at most 3, the tutorial is shown once
 		// instead; the next call starts the game.
-		if (!isTutorialShown && Singleton<ProgressionHelper>.Instance.save.level <= 3)
+		if (!isTutorialShown && ProgressionHelper.Instance.save.level <= 3)
 		{
 			TutorialPanel.SetActive(true);
 			StartMenuPanel.SetActive(false);
@@ -130,12 +130,12 @@ public class MainMenu : Singleton<MainMenu>
 
 		Cursor.visible = false;
 
-		Singleton<GameController>.Instance.isEnteringTheVault = false;
-		Singleton<GameController>.Instance.isGameLaunched = true;
+		GameController.Instance.isEnteringTheVault = false;
+		GameController.Instance.isGameLaunched = true;
 
 		TutorialPanel.SetActive(false);
 		StartMenuPanel.SetActive(false);
-		Singleton<AmbientMusicPlayer>.Instance.SetMusic(startMusic);
+		AmbientMusicPlayer.Instance.SetMusic(startMusic);
 	}
 
 	public void StartPolandRift()
@@ -153,11 +153,11 @@ public class MainMenu : Singleton<MainMenu>
 
 		Cursor.visible = false;
 
-		Singleton<GameController>.Instance.isEnteringTheVault = false;
-		Singleton<GameController>.Instance.isGameLaunched = true;
+		GameController.Instance.isEnteringTheVault = false;
+		GameController.Instance.isGameLaunched = true;
 
 		StartMenuPanel.SetActive(false);
-		Singleton<AmbientMusicPlayer>.Instance.SetMusic(startMusic);
+		AmbientMusicPlayer.Instance.SetMusic(startMusic);
 	}
 
 	public void EnterTheVault()
@@ -177,10 +177,10 @@ public class MainMenu : Singleton<MainMenu>
 
 		startAnim.Play("MainMenuSlideOut");
 
-		Singleton<GameController>.Instance.isEnteringTheVault = true;
-		Singleton<GameController>.Instance.isGameLaunched = true;
+		GameController.Instance.isEnteringTheVault = true;
+		GameController.Instance.isGameLaunched = true;
 		StartMenuPanel.SetActive(false);			
-		Singleton<AmbientMusicPlayer>.Instance.SetMusic(vaultMusic);
+		AmbientMusicPlayer.Instance.SetMusic(vaultMusic);
 
 		Cursor.visible = false;
 	}
@@ -243,7 +243,7 @@ public class MainMenu : Singleton<MainMenu>
 
 	public void RestartGame()
 	{
-		Singleton<GameController>.Instance.Restart();
+		GameController.Instance.Restart();
 		UnpauseGame();		
 	}
 
@@ -255,7 +255,7 @@ public class MainMenu : Singleton<MainMenu>
 		Time.timeScale = 1;
 		if (GameObject.Find("HUDCanvas"))
 		{
-			Singleton<BillboardBehaviour>.Instance.Hide(true);
+			BillboardBehaviour.Instance.Hide(true);
 		}
 
 		Application.LoadLevel(Application.loadedLevel);
@@ -275,7 +275,7 @@ public class MainMenu : Singleton<MainMenu>
 		// advances when reached from pause.
 		Time.timeScale = 1;
 
-		Singleton<GameController>.Instance.forceControlDisabling = true;
+		GameController.Instance.forceControlDisabling = true;
 		HideInterface();
 		EventSystem.GetComponent<EventSystem>().SetSelectedGameObject(ExitSplashPanel);
 	}
@@ -300,12 +300,12 @@ public class MainMenu : Singleton<MainMenu>
 		Cursor.visible = true;
 
 
-		Singleton<GameController>.Instance.pauseLaunchedTS = Time.time;
+		GameController.Instance.pauseLaunchedTS = Time.time;
 		PauseMenuPanel.GetComponent<PauseMenu>().LaunchPause();
 		EventSystem.GetComponent<EventSystem>().SetSelectedGameObject(GameObject.Find("GameButton"));
 
 		GameObject.Find("LevelPanel").transform.FindChild("Hourglass").GetComponent<AudioSource>().Pause();
-		Singleton<AmbientMusicPlayer>.Instance.Quieter();
+		AmbientMusicPlayer.Instance.Quieter();
 	}
 
 	/// <summary>
@@ -318,15 +318,15 @@ public class MainMenu : Singleton<MainMenu>
 
 		pauseAnim.enabled = true;
 		PauseMenuPanel.GetComponent<PauseMenu>().LaunchStageInfo();		
-		Invoke("ShowPause", Singleton<BillboardBehaviour>.Instance.launchDelay);
+		Invoke("ShowPause", BillboardBehaviour.Instance.launchDelay);
 	}
 
 	void ShowPause()
 	{
 		pauseAnim.Play("PauseMenuSlideIn");
-		Invoke("HidePause", Singleton<BillboardBehaviour>.Instance.updateDelay 
-			+ Singleton<BillboardBehaviour>.Instance.unlocksUpdateDelay 
-			+ Singleton<BillboardBehaviour>.Instance.hideDelay);
+		Invoke("HidePause", BillboardBehaviour.Instance.updateDelay 
+			+ BillboardBehaviour.Instance.unlocksUpdateDelay 
+			+ BillboardBehaviour.Instance.hideDelay);
 	}
 
 	void HidePause()
@@ -348,7 +348,7 @@ public class MainMenu : Singleton<MainMenu>
 	{
 		if (GameObject.Find("HUDCanvas"))
 		{
-			Singleton<BillboardBehaviour>.Instance.Hide();
+			BillboardBehaviour.Instance.Hide();
 		}
 		isInMainMenu = false;
 		pauseAnim.enabled = true;

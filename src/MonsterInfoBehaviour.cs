@@ -48,7 +48,7 @@ public class MonsterInfoBehaviour : MonoBehaviour {
 		
 		// Level
 		string oldLevelName = transform.FindChild("Level").GetComponent<Image>().sprite.name;
-		transform.FindChild("Level").GetComponent<Image>().sprite = Singleton<LevelHelper>.Instance.GetShieldForLevel(monster.level);
+		transform.FindChild("Level").GetComponent<Image>().sprite = LevelHelper.Instance.GetShieldForLevel(monster.level);
 		// The change animation plays only when the shield sprite for the level actually differs.
 		if (transform.FindChild("Level").GetComponent<Image>().sprite.name != oldLevelName) {
 			transform.FindChild("Level").GetComponent<Animator>().Play("BillboardElementChange");
@@ -85,7 +85,7 @@ public class MonsterInfoBehaviour : MonoBehaviour {
 			for (int i = lastPerkCount; i < perkCount; i += 1) {
 				perkIcons[i].GetComponent<Image>().color = Color.white;
 				perkIcons[i].GetComponent<Animator>().Play("BillboardElementChange");
-				PerkInfo info = Singleton<PerkHelper>.Instance.perkInfo[monster.activePerks[i]];
+				PerkInfo info = PerkHelper.Instance.perkInfo[monster.activePerks[i]];
 				perkIcons[i].GetComponent<ShowTooltip>().text = info.name;
 				perkIcons[i].GetComponent<ShowTooltip>().description = info.description;
 				if (info.icon) {

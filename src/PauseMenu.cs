@@ -35,16 +35,16 @@ public class PauseMenu : MonoBehaviour {
 			string oldName = seal.sprite.name;
 
 			// Check whether it's unlocked.
-			UnlockInfo info = Singleton<ProgressionHelper>.Instance.unlocksInfo[unlockId];
+			UnlockInfo info = ProgressionHelper.Instance.unlocksInfo[unlockId];
 			// Only the first locked seal gets the experience hint; later locked seals keep their
 			// old tooltip.
 			if (info.isUnlocked()) {
-				seal.sprite = Singleton<ProgressionHelper>.Instance.unlocksInfo[unlockId].seal;
+				seal.sprite = ProgressionHelper.Instance.unlocksInfo[unlockId].seal;
 				seal.gameObject.GetComponent<ShowTooltip>().text = info.name;
 				seal.gameObject.GetComponent<ShowTooltip>().description = info.description;
 			} else if (!informedAboutNext) {
 				seal.gameObject.GetComponent<ShowTooltip>().text = "Locked";
-				int expCount = Singleton<ProgressionHelper>.Instance.GetExpTillNextLevel();
+				int expCount = ProgressionHelper.Instance.GetExpTillNextLevel();
 				seal.gameObject.GetComponent<ShowTooltip>().description = "Earn " + expCount + " more experience points for next unlock.";
 				informedAboutNext = true;
 			}
@@ -75,7 +75,7 @@ public class PauseMenu : MonoBehaviour {
 		// Update stage number
 		string stageNumber = "Stage ";
 		// Stages beyond five show "???".
-		switch (Singleton<StageHelper>.Instance.GetCurrentStageNumber()) {
+		switch (StageHelper.Instance.GetCurrentStageNumber()) {
 			case 1: stageNumber += "I"; break;
 			case 2: stageNumber += "II"; break;
 			case 3: stageNumber += "III"; break;
@@ -86,6 +86,6 @@ public class PauseMenu : MonoBehaviour {
 		stageInfoVariant.transform.FindChild("StageCompletedNumber").GetComponent<Text>().text = stageNumber;
 
 		// Delay seals update.
-		Invoke("UpdateSeals", Singleton<BillboardBehaviour>.Instance.launchDelay + Singleton<BillboardBehaviour>.Instance.updateDelay + Singleton<BillboardBehaviour>.Instance.unlocksUpdateDelay);
+		Invoke("UpdateSeals", BillboardBehaviour.Instance.launchDelay + BillboardBehaviour.Instance.updateDelay + BillboardBehaviour.Instance.unlocksUpdateDelay);
 	}
 }

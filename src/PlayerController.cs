@@ -126,13 +126,13 @@ public class PlayerController : MonoBehaviour {
 		
 		// While control is disabled nothing below runs, so timers such as the speed reduction and
 		// DOTs are not checked until control returns.
-		if (Singleton<GameController>.Instance.isControlDisabled()) {
-			if (Singleton<GameController>.Instance.isFinishingLevel) {
-				transform.position = Vector3.Lerp(transform.position, Singleton<PortalBehaviour>.Instance.transform.position, Time.fixedDeltaTime * 8);
-				float spinDuration = Singleton<GameController>.Instance.regularFinishingDuration;
+		if (GameController.Instance.isControlDisabled()) {
+			if (GameController.Instance.isFinishingLevel) {
+				transform.position = Vector3.Lerp(transform.position, PortalBehaviour.Instance.transform.position, Time.fixedDeltaTime * 8);
+				float spinDuration = GameController.Instance.regularFinishingDuration;
 				// The spin ramps from 30% to full speed over the finishing duration. The lerp
 				// clamps its fraction, so it stays at full speed after that.
-				float spinningSpeedCondition = Mathf.Lerp(0.3f, 1, (Time.time - Singleton<GameController>.Instance.levelFinishedTS) / spinDuration);
+				float spinningSpeedCondition = Mathf.Lerp(0.3f, 1, (Time.time - GameController.Instance.levelFinishedTS) / spinDuration);
 				// At full speed the head turns 12 whole circles over spinDuration. For example,
 				// with 2 s and a 0.02 s step that is 4320 / 2 * 0.02 = 43.2 degrees per step.
 				float spinAngle = 360f * 12 / spinDuration * Time.fixedDeltaTime * spinningSpeedCondition;
@@ -247,12 +247,12 @@ public class PlayerController : MonoBehaviour {
 
 	protected void Update () {
 		// No input is read while rolling, so potions and attacks wait for the roll to end.
-		if (Singleton<GameController>.Instance.isControlDisabled() || isDead || isRolling)
+		if (GameController.Instance.isControlDisabled() || isDead || isRolling)
 			return;
 		
 		if (Input.GetKeyDown(KeyCode.F) || GamepadHelper.DrinkPotion())
 		{
-			if (!Singleton<GameController>.Instance.ClicksDisabled()) {
+			if (!GameController.Instance.ClicksDisabled()) {
 				UsePotion();
 			}
 		}
@@ -279,7 +279,7 @@ public class PlayerController : MonoBehaviour {
 			DrawSecondary();
 		}
 		
-		if ((Input.GetKey(KeyCode.Mouse0) && !Singleton<GameController>.Instance.ClicksDisabled()) || GamepadHelper.Charge()) {
+		if ((Input.GetKey(KeyCode.Mouse0) && !GameController.Instance.ClicksDisabled()) || GamepadHelper.Charge()) {
 			if (!weaponController.IsActive()) {
 				weaponController.Charge();
 			}
@@ -293,7 +293,7 @@ public class PlayerController : MonoBehaviour {
 		}
 
 		// When the secondary has no ammo, the same button charges the backup weapon instead.
-		if ((Input.GetKey(KeyCode.Mouse1) && !Singleton<GameController>.Instance.ClicksDisabled()) || GamepadHelper.SecondaryCharge())
+		if ((Input.GetKey(KeyCode.Mouse1) && !GameController.Instance.ClicksDisabled()) || GamepadHelper.SecondaryCharge())
 		{
 			if (IsSecondaryAvailable()) {
 				if (!secondaryWeaponController.IsActive()) {
@@ -489,7 +489,7 @@ public class PlayerController : MonoBehaviour {
 		// godMode skips only the health loss. The flash, stats and pain sound still happen.
 		lastDamageTS = Time.time;
 		
-		Singleton<StatisticsHelper>.Instance.UpdateMetric("Damage received", dmg, 0);
+		StatisticsHelper.Instance.UpdateMetric("Damage received", dmg, 0);
 
 		if (!isDOTdamage) {
 			// DOT ticks stay silent so a pain sound does not play on every tick.
@@ -503,10 +503,10 @@ public class PlayerController : MonoBehaviour {
 			splashSpawner.SpawnBigSplash();
 			
 			if (killer != String.Empty) {
-				Singleton<StatisticsHelper>.Instance.UpdateMetric("Killed by :" + killer, 1, 1);
+				StatisticsHelper.Instance.UpdateMetric("Killed by :" + killer, 1, 1);
 			}
 			
-			Singleton<GameController>.Instance.PlayerDead(killer);
+			GameController.Instance.PlayerDead(killer);
 
 			Destroy(weapon);
 			Destroy(secondaryWeapon);
@@ -525,11 +525,11 @@ public class PlayerController : MonoBehaviour {
 			
 			// At or below 30% health the potion hint is shown. For example, 3 or less out of 10.
 			if (health <= maxHealth * 0.3f) {
-				Singleton<AdviceHelper>.Instance.ShowAdvice("PotionHint");
+				AdviceHelper.Instance.ShowAdvice("PotionHint");
 			}
 		}
 		
-		Singleton<RTInterface>.Instance.UpdateHearts();
+		RTInterface.Instance.UpdateHearts();
 	}
 	
 	public void Upgrade(
@@ -542,19 +542,19 @@ public class PlayerController : MonoBehaviour {
 		float ammo
  	) {			
 		if (healthUpgrade > 0) {
-			Singleton<RTInterface>.Instance.ShowPopup("HeartsPopup","one more heart");
+			RTInterface.Instance.ShowPopup("HeartsPopup","one more heart");
 			maxHealth += healthUpgrade;
 			health += healthUpgrade;
-			Singleton<RTInterface>.Instance.UpdateHearts();
+			RTInterface.Instance.UpdateHearts();
 		}
 		
 		if (agilityUpgrade > 0) {
-			Singleton<RTInterface>.Instance.ShowPopup("UpgradePopup", "agility improved");
+			RTInterface.Instance.ShowPopup("UpgradePopup", "agility improved");
 			agility += agilityUpgrade;
 		}
 		
 		if (speedUpgrade > 0) {
-			Singleton<RTInterface>.Instance.ShowPopup("UpgradePopup", "speed improved");
+			RTInterface.Instance.ShowPopup("UpgradePopup", "speed improved");
 			speed += speedUpgrade;
 		}
 		
@@ -568,9 +568,9 @@ public class PlayerController : MonoBehaviour {
 		}
 		
 		if (potionsUpgrade > 0) {
-			Singleton<RTInterface>.Instance.ShowPopup("PotionsPopup", "larger bottle");
+			RTInterface.Instance.ShowPopup("PotionsPopup", "larger bottle");
 		} else if (morePotions > 0) {
-			Singleton<RTInterface>.Instance.ShowPopup("PotionsPopup", "two potions");
+			RTInterface.Instance.ShowPopup("PotionsPopup", "two potions");
 		}
 
 		if (repair > 0) {
@@ -580,12 +580,12 @@ public class PlayerController : MonoBehaviour {
 				weaponController.currentResource += Mathf.Floor(weaponController.resource * (repair / 100));
 				if (weaponController.currentResource > weaponController.resource) {
 					weaponController.currentResource = weaponController.resource;
-					Singleton<RTInterface>.Instance.ShowPopup("WeaponPopup", "fully repaired");
+					RTInterface.Instance.ShowPopup("WeaponPopup", "fully repaired");
 				} else {
-					Singleton<RTInterface>.Instance.ShowPopup("WeaponPopup", repair + "% repaired");
+					RTInterface.Instance.ShowPopup("WeaponPopup", repair + "% repaired");
 				}
 				
-				Singleton<AdviceHelper>.Instance.ShowAdvice("Repair");
+				AdviceHelper.Instance.ShowAdvice("Repair");
 				
 			} else {
 				int prevGrade = weaponController.currentGradeId;
@@ -596,14 +596,14 @@ public class PlayerController : MonoBehaviour {
 				// repaired instead.
 				if (prevGrade == weaponController.currentGradeId) {
 					weaponController.currentResource = Mathf.Floor(weaponController.resource);
-					Singleton<AdviceHelper>.Instance.ShowAdvice("Repair");
-					Singleton<RTInterface>.Instance.ShowPopup("WeaponPopup", "fully repaired");
+					AdviceHelper.Instance.ShowAdvice("Repair");
+					RTInterface.Instance.ShowPopup("WeaponPopup", "fully repaired");
 				} else {
 					// A new grade starts at 25% durability. For example, a resource of 100 gives
 					// 25.
 					weaponController.currentResource = Mathf.Floor(weaponController.resource * 0.25f);
-					Singleton<AdviceHelper>.Instance.ShowAdvice("RepairUpgrade");
-					Singleton<RTInterface>.Instance.ShowPopup("WeaponPopup", "upgraded");
+					AdviceHelper.Instance.ShowAdvice("RepairUpgrade");
+					RTInterface.Instance.ShowPopup("WeaponPopup", "upgraded");
 				}
 			}
 		}
@@ -614,7 +614,7 @@ public class PlayerController : MonoBehaviour {
 			int addedAmmo = Mathf.FloorToInt(secondaryWeaponController.maxAmmo * ammo / 100);
 			
 			secondaryWeaponController.currentAmmo += addedAmmo;
-			Singleton<RTInterface>.Instance.ShowPopup("SecondaryPopup", addedAmmo + " " + secondaryWeaponController.ammoName);
+			RTInterface.Instance.ShowPopup("SecondaryPopup", addedAmmo + " " + secondaryWeaponController.ammoName);
 		}
 	}
 	
@@ -624,7 +624,7 @@ public class PlayerController : MonoBehaviour {
 		
 		potions --;
 		HealPercent(potionHeal);
-		Singleton<StatisticsHelper>.Instance.UpdateMetric("Potions drank", 1, 0);
+		StatisticsHelper.Instance.UpdateMetric("Potions drank", 1, 0);
 		
 		transform.FindChild("Sound_PotionDrink").gameObject.GetComponent<AudioSource>().Play();
 	}
@@ -638,13 +638,13 @@ public class PlayerController : MonoBehaviour {
 		health += heal;		
 		if (health > maxHealth) {
 			health = maxHealth;
-			Singleton<RTInterface>.Instance.ShowPopup("HeartsPopup", "fully healed");
+			RTInterface.Instance.ShowPopup("HeartsPopup", "fully healed");
 		} else {
-			Singleton<RTInterface>.Instance.ShowPopup("HeartsPopup", percent + "% healed");
+			RTInterface.Instance.ShowPopup("HeartsPopup", percent + "% healed");
 		}
 		
-		Singleton<StatisticsHelper>.Instance.UpdateMetric("Health recovered", health - prevHealth, 0);
-		Singleton<RTInterface>.Instance.UpdateHearts();
+		StatisticsHelper.Instance.UpdateMetric("Health recovered", health - prevHealth, 0);
+		RTInterface.Instance.UpdateHearts();
 	}
 
 	// DOTs
@@ -674,7 +674,7 @@ public class PlayerController : MonoBehaviour {
 	}
 	
 	public void AddDOT(string type, float duration, float interval, float damage, string owner) {
-		Singleton<StatisticsHelper>.Instance.UpdateMetric("DOTs received", 1, 0);
+		StatisticsHelper.Instance.UpdateMetric("DOTs received", 1, 0);
 		
 		// A second DOT of the same type stacks onto the existing one, so only one status icon is
 		// shown per type.
@@ -716,7 +716,7 @@ public class PlayerController : MonoBehaviour {
 			speedReduction = percent;
 			speedReductionFinishTS = Time.time + duration;
 			
-			AddStatusIcon("Speed reduction", Singleton<AdditionalSpritesHelper>.Instance.icon_slow);
+			AddStatusIcon("Speed reduction", AdditionalSpritesHelper.Instance.icon_slow);
 		} else {
 			speedReduction = Mathf.Max(speedReduction, percent);
 			speedReductionFinishTS += duration;

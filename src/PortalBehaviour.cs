@@ -26,7 +26,7 @@ public class PortalBehaviour : Singleton<PortalBehaviour>
 	{
 		if (isActive && !isEntered && other.gameObject.tag == "Player") {
 			isEntered = true;
-			Singleton<GameController>.Instance.FinishLevel ();
+			GameController.Instance.FinishLevel ();
 		}
 	}
 }

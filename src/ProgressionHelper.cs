@@ -20,7 +20,7 @@ public class UnlockInfo
 
 	public bool isUnlocked ()
 	{
-		ProgressionHelper helper = Singleton<ProgressionHelper>.Instance;
+		ProgressionHelper helper = ProgressionHelper.Instance;
 		helper.Load ();
 		return helper.save.level >= level;
 	}

@@ -158,9 +158,9 @@ public class RTInterface : Singleton<RTInterface> {
 		potionsBottle.sprite = bottles[playerController.maxPotions - 2].sprites[playerController.potions];
 
 		// Timer
-		if (Singleton<GameController>.Instance.isControlDisabled()) { return; }
-		float time = Singleton<GameController>.Instance.GetLevelTime();
-		int parTime = Singleton<StageHelper>.Instance.GetCurrentStage().parTime;
+		if (GameController.Instance.isControlDisabled()) { return; }
+		float time = GameController.Instance.GetLevelTime();
+		int parTime = StageHelper.Instance.GetCurrentStage().parTime;
 		// Par time is split into sand.Length - 1 steps; with par 120 and 7 sprites each step is 20
 		// s, so at 50 s sandId is 2.
 		float delimiter = (float)parTime / (float)(sand.Length - 1);

@@ -10,7 +10,7 @@ public class ShowTooltip : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 	// Start shows a tool tip.
 	public void OnPointerEnter(PointerEventData eventData) {
 		// No tips in interface.
-		if (!isInMenu && !Singleton<MainMenu>.Instance.isPaused) { return; }
+		if (!isInMenu && !MainMenu.Instance.isPaused) { return; }
 
 		if (text != string.Empty) {
 			// The tooltip sits 20 pixels below the pointer.
@@ -26,11 +26,11 @@ public class ShowTooltip : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 	
 	// Start the Hover
 	void StartHover(Vector3 positionName) {
-		Singleton<MainMenu>.Instance.GetTooltip(isInMenu).ShowTooltip(text, description, positionName);
+		MainMenu.Instance.GetTooltip(isInMenu).ShowTooltip(text, description, positionName);
 	}
 	
 	// Shut down the Hover
 	void StopHover() {
-		Singleton<MainMenu>.Instance.GetTooltip(isInMenu).HideTooltip();
+		MainMenu.Instance.GetTooltip(isInMenu).HideTooltip();
 	}
 }

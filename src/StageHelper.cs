@@ -24,7 +24,7 @@ public class StageHelper : Singleton<StageHelper>
 	// on, but never past the last stage.
 	public int GetCurrentStageNumber ()
 	{
-		int levels = Singleton<GameController>.Instance.levelsCompleted;
+		int levels = GameController.Instance.levelsCompleted;
 		int number = 0;
 		while (number < stages.Length - 1 && levels >= stages [number].levels) {
 			levels -= stages [number].levels;
@@ -40,6 +40,6 @@ public class StageHelper : Singleton<StageHelper>
 
 	public void ChangeMusic ()
 	{
-		Singleton<AmbientMusicPlayer>.Instance.SetMusic (GetCurrentStage ().music);
+		AmbientMusicPlayer.Instance.SetMusic (GetCurrentStage ().music);
 	}
 }

@@ -34,14 +34,14 @@ public class StatisticsPanel : MonoBehaviour {
 		bool informedAboutNext = false;
 		foreach (Image seal in seals) {
 			// Check whether it's unlocked.
-			UnlockInfo info = Singleton<ProgressionHelper>.Instance.unlocksInfo[unlockId];
+			UnlockInfo info = ProgressionHelper.Instance.unlocksInfo[unlockId];
 			if (info.isUnlocked()) {
-				seal.sprite = Singleton<ProgressionHelper>.Instance.unlocksInfo[unlockId].seal;
+				seal.sprite = ProgressionHelper.Instance.unlocksInfo[unlockId].seal;
 				seal.gameObject.GetComponent<ShowTooltip>().text = info.name;
 				seal.gameObject.GetComponent<ShowTooltip>().description = info.description;
 			} else if (!informedAboutNext) {
 				seal.gameObject.GetComponent<ShowTooltip>().text = "Locked";
-				int expCount = Singleton<ProgressionHelper>.Instance.GetExpTillNextLevel();
+				int expCount = ProgressionHelper.Instance.GetExpTillNextLevel();
 				seal.gameObject.GetComponent<ShowTooltip>().description = "Earn " + expCount + " more experience points for next unlock.";
 				informedAboutNext = true;
 			}
@@ -100,17 +100,17 @@ public class StatisticsPanel : MonoBehaviour {
 			isFirstClick = false;
 		} else {
 			// Reset stat, progression and reload.
-			Singleton<StatisticsHelper>.Instance.Save(true);
-			Singleton<ProgressionHelper>.Instance.Save(true);
-			Singleton<CollectibleHelper>.Instance.Save(true);
-			Singleton<AdviceHelper>.Instance.Save(true);
+			StatisticsHelper.Instance.Save(true);
+			ProgressionHelper.Instance.Save(true);
+			CollectibleHelper.Instance.Save(true);
+			AdviceHelper.Instance.Save(true);
 			Application.LoadLevel(Application.loadedLevel);
 		}
 	}
 
 	void PopulateMetrics() {
 		RectTransform container = transform.FindChild("ScrollView/MetricsContainer").gameObject.GetComponent<RectTransform>();
-		List<Metric> metrics = Singleton<StatisticsHelper>.Instance.metrics;
+		List<Metric> metrics = StatisticsHelper.Instance.metrics;
 		// Sorting relies on Metric's own comparison and reorders the shared helper list in place.
 		metrics.Sort();
 		int count = 0;

@@ -40,7 +40,7 @@ public abstract class TrapBehaviour : MonoBehaviour
 	// Проверка срабатывания
 	protected void OnTriggerStay2D(Collider2D other)
 	{
-		if (Singleton<GameController>.Instance.isControlDisabled())
+		if (GameController.Instance.isControlDisabled())
 			return;
 		// A trap re-arms only once rechargeDuration has passed since the last launch finished, and
 		// never while already armed.
@@ -49,7 +49,7 @@ public abstract class TrapBehaviour : MonoBehaviour
 			activatedTS = Time.time;
 			isActivated = true;
 			GetComponent<AudioSource>().PlayOneShot(activationSound);
-			Singleton<AdviceHelper>.Instance.ShowAdvice("Traps");
+			AdviceHelper.Instance.ShowAdvice("Traps");
 		}	
 		else if (other.tag == "EnemyActivator" && !isActivated && Time.time > launchFinishedTS + rechargeDuration)
 		{
@@ -80,7 +80,7 @@ public abstract class TrapBehaviour : MonoBehaviour
 
 		// While control is disabled the trap is hidden and its timers are not advanced, although
 		// Time.time still runs, so a long pause can make it launch or finish right after resuming.
-		if (Singleton<GameController>.Instance.isControlDisabled())
+		if (GameController.Instance.isControlDisabled())
 		{
 			SetSprites(false);
 			return;

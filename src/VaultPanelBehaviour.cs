@@ -31,14 +31,14 @@ public class VaultPanelBehaviour : MonoBehaviour {
 		// Exit on space, click or interact.
 		if (Input.GetKeyDown(KeyCode.Space) || GamepadHelper.Interact() || Input.GetKey(KeyCode.Mouse0) || GamepadHelper.Charge()) {
 			positionRecorded = false;
-			Singleton<MainMenu>.Instance.HideVaultPanel();
+			MainMenu.Instance.HideVaultPanel();
 			isShown = false;
 		}
 
 		// Exit if player has moved.
 		if (GameObject.FindWithTag("Player").transform.position != startPlayerPosition) {
 			positionRecorded = false;
-			Singleton<MainMenu>.Instance.HideVaultPanel();
+			MainMenu.Instance.HideVaultPanel();
 			isShown = false;
 		}
 	}

@@ -168,7 +168,7 @@ public abstract class WeaponController : MonoBehaviour
                     currentResource--;
                     // The warning fires on every damaging swing below 20% of grade 1's resource.
                     // With a resource of 50, that is swings leaving fewer than 10.
-                    if (currentGradeId == 1 && currentResource < (resource * 0.2f)) Singleton<AdviceHelper>.Instance.ShowAdvice("WeaponDurability");
+                    if (currentGradeId == 1 && currentResource < (resource * 0.2f)) AdviceHelper.Instance.ShowAdvice("WeaponDurability");
                 }
                 // Grade 0 is the floor. A spent grade-0 weapon stays at zero and never degrades
                 // further.
@@ -255,13 +255,13 @@ public abstract class WeaponController : MonoBehaviour
             // After stepping down, grade 0 counts as broken and any higher grade counts as worn.
             if (currentGradeId == 0)
             {
-                Singleton<RTInterface>.Instance.ShowPopup("WeaponPopup", "broke");
-                Singleton<AdviceHelper>.Instance.ShowAdvice("WeaponBreak");
+                RTInterface.Instance.ShowPopup("WeaponPopup", "broke");
+                AdviceHelper.Instance.ShowAdvice("WeaponBreak");
             }
             else
             {
-                Singleton<RTInterface>.Instance.ShowPopup("WeaponPopup", "worn down");
-                Singleton<AdviceHelper>.Instance.ShowAdvice("WeaponDownGrade");
+                RTInterface.Instance.ShowPopup("WeaponPopup", "worn down");
+                AdviceHelper.Instance.ShowAdvice("WeaponDownGrade");
             }
             
         }

@@ -62,7 +62,7 @@ public class EnemyTests : TestGame
 		StartRun();
 		ClearInnerWalls();
 		EnemyBehaviour imp = Alone("Imp", 0, 4);
-		GameObject wall = Spawn<Transform>(Singleton<LevelGenerator>.Instance.wallPrefab, P + Vector3.up).gameObject;
+		GameObject wall = Spawn<Transform>(LevelGenerator.Instance.wallPrefab, P + Vector3.up).gameObject;
 		Spawn<Transform>(wall, P + new Vector3(1, 1, 0));
 		Do("wait 0.1");
 		Assert.False(imp.isPlayerSeen);
@@ -104,7 +104,7 @@ public class EnemyTests : TestGame
 		Assert.Equal(ghoul.maxHealth, Hp(ghoul));
 		int perk = Assert.Single(ghoul.activePerks);
 		MonsterInfoBehaviour info = Object.FindObjectsOfType<MonsterInfoBehaviour>().Single(m => m.transform.Find("Name").GetComponent<UnityEngine.UI.Text>().text == "Ghoul");
-		Assert.Equal(Singleton<PerkHelper>.Instance.GetPerkName(perk), info.transform.Find("Perks/Perk1").GetComponent<ShowTooltip>().text);
+		Assert.Equal(PerkHelper.Instance.GetPerkName(perk), info.transform.Find("Perks/Perk1").GetComponent<ShowTooltip>().text);
 		Assert.True(Logged("Ghoul (Warrior) gets a perk"));
 	}
 
@@ -144,7 +144,7 @@ public class EnemyTests : TestGame
 	[Fact]
 	public void DragonClawsWoundBurnThrowBackAndSlowAndFoldsItsWings()
 	{
-		DragonBehaviour prefab = Singleton<LevelGenerator>.Instance.enemyPrefabs.Select(p => p.GetComponent<DragonBehaviour>()).Single(d => d);
+		DragonBehaviour prefab = LevelGenerator.Instance.enemyPrefabs.Select(p => p.GetComponent<DragonBehaviour>()).Single(d => d);
 		prefab.throwbackChance = prefab.slowdownChance = prefab.woundChance = prefab.acidBurnChance = 100;
 		StartRun();
 		EnemyBehaviour dragon = Alone("Dragon", 0, 2.5f);
@@ -174,7 +174,7 @@ public class EnemyTests : TestGame
 		EnemyBehaviour dragon = Alone("Dragon", 0, 2.5f);
 		dragon.activePerks.AddRange(new[] { (int)PerkType.Enraging, (int)PerkType.Regenerating });
 		dragon.GetDamage(60, 0);
-		Assert.Equal(Singleton<AdditionalSpritesHelper>.Instance.icon_rage, dragon.transform.Find("StatusIcon").GetComponent<SpriteRenderer>().sprite);
+		Assert.Equal(AdditionalSpritesHelper.Instance.icon_rage, dragon.transform.Find("StatusIcon").GetComponent<SpriteRenderer>().sprite);
 		Until(() => Player.health < 100, 3);
 		Assert.Equal(100 - 18, Player.health);
 		Do("wait 1");
@@ -226,7 +226,7 @@ public class EnemyTests : TestGame
 	[Fact]
 	public void KilledCarrierDropsABagThatOpensOnContact()
 	{
-		foreach (Stage stage in Singleton<StageHelper>.Instance.stages)
+		foreach (Stage stage in StageHelper.Instance.stages)
 		{
 			stage.bagChance = 100;
 			stage.doubleBagChance = 0;
@@ -253,14 +253,14 @@ public class EnemyTests : TestGame
 		Player.maxPotions = 5;
 		for (int i = 0; i < 30; i++)
 		{
-			Spawn<BagBehaviour>(Singleton<PrefabsHelper>.Instance.bag, P);
+			Spawn<BagBehaviour>(PrefabsHelper.Instance.bag, P);
 			Do("wait 0.04");
 		}
 		Assert.Equal(30, Log.Count(l => l.StartsWith("Bag opened")));
 		Assert.Equal(5, Player.maxPotions);
 		Assert.False(Logged("Bag opened: ammo"));
 		Player.Damage(1000);
-		Spawn<BagBehaviour>(Singleton<PrefabsHelper>.Instance.bag, P);
+		Spawn<BagBehaviour>(PrefabsHelper.Instance.bag, P);
 		Do("wait 0.1");
 		Assert.Single(GameObject.FindGameObjectsWithTag("Bag"));
 	}

@@ -42,7 +42,7 @@ public class FlowTests : TestGame
 	public void LevelOverParTimeGivesNoBonusNorHeal()
 	{
 		StartRun();
-		Singleton<StageHelper>.Instance.stages[0].parTime = -1;
+		StageHelper.Instance.stages[0].parTime = -1;
 		Player.health = 50;
 		FinishLevel(0);
 		Do("wait 3.2");
@@ -63,7 +63,7 @@ public class FlowTests : TestGame
 		Assert.Equal("Stage I", Text("StageCompletedNumber"));
 		Do("wait 6.2");
 		Assert.Equal("music_stage2", Music.clip.name);
-		Assert.Equal(1, Singleton<StageHelper>.Instance.GetCurrentStageNumber());
+		Assert.Equal(1, StageHelper.Instance.GetCurrentStageNumber());
 		Assert.All(Object.FindObjectsOfType<LevelObjectBehaviour>(), w => Assert.Equal("tiles2_wall", w.GetComponent<SpriteRenderer>().sprite.name));
 		Assert.False(GameObject.Find("Sunlight"));
 		FinishLevel(5);

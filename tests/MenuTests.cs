@@ -176,7 +176,7 @@ public class MenuTests : TestGame
 		Assert.Equal("Earn " + Progress.GetExpTillNextLevel() + " more experience points for next unlock.", Tip("PauseMenuPanel/SealsPanel/Seal2").description);
 		Assert.Equal("", Tip("PauseMenuPanel/SealsPanel/Seal3").description);
 		Do("click GameButton");
-		Assert.False(Singleton<MainMenu>.Instance.isPaused);
+		Assert.False(MainMenu.Instance.isPaused);
 		Assert.Equal(1, Time.timeScale);
 	}
 

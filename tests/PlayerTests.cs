@@ -8,7 +8,7 @@ public class PlayerTests : TestGame
 	void LevelTime(float seconds) => Until(() => Game.GetLevelTime() >= seconds, seconds);
 
 	// The player as the scene sets him up, before a run creates him.
-	static PlayerController PlayerPrefab => Singleton<LevelGenerator>.Instance.playerPrefab.GetComponent<PlayerController>();
+	static PlayerController PlayerPrefab => LevelGenerator.Instance.playerPrefab.GetComponent<PlayerController>();
 
 	// The first level without inner walls, traps or pick-ups; the player in the middle, aiming
 	// right; the first enemies stand still at these x offsets from him, the others are gone.
@@ -157,7 +157,7 @@ public class PlayerTests : TestGame
 		Assert.Equal(40 - 5, Hp(enemy));
 		Assert.Equal(0.5f, Stun(enemy).time);
 		Assert.Empty(Object.FindObjectsOfType<ProjectileBehaviour>());
-		Spawn<Transform>(Singleton<LevelGenerator>.Instance.wallPrefab, new Vector3(1.5f, 0.5f));
+		Spawn<Transform>(LevelGenerator.Instance.wallPrefab, new Vector3(1.5f, 0.5f));
 		Do("wait 0.5", "hold Mouse1 0.7", "wait 0.4");
 		Assert.Equal(40 - 5, Hp(enemy));
 		Assert.Empty(Object.FindObjectsOfType<ProjectileBehaviour>());

@@ -4,7 +4,7 @@ using Xunit;
 
 public class ProgressTests : TestGame
 {
-	static AdviceHelper Advice => Singleton<AdviceHelper>.Instance;
+	static AdviceHelper Advice => AdviceHelper.Instance;
 
 	static Metric Metric(string name) => Stats.metrics.Single(m => m.name == name);
 

@@ -63,18 +63,18 @@ public abstract class TestGame : IDisposable
 
 	protected static GameController Game
 	{
-		get { return Singleton<GameController>.Instance; }
+		get { return GameController.Instance; }
 	}
 
-	protected static ProgressionHelper Progress => Singleton<ProgressionHelper>.Instance;
-	protected static StatisticsHelper Stats => Singleton<StatisticsHelper>.Instance;
-	protected static CollectibleHelper Collectibles => Singleton<CollectibleHelper>.Instance;
-	protected static PortalBehaviour Portal => Singleton<PortalBehaviour>.Instance;
-	protected static AudioSource Music => Singleton<AmbientMusicPlayer>.Instance.GetComponent<AudioSource>();
+	protected static ProgressionHelper Progress => ProgressionHelper.Instance;
+	protected static StatisticsHelper Stats => StatisticsHelper.Instance;
+	protected static CollectibleHelper Collectibles => CollectibleHelper.Instance;
+	protected static PortalBehaviour Portal => PortalBehaviour.Instance;
+	protected static AudioSource Music => AmbientMusicPlayer.Instance.GetComponent<AudioSource>();
 	protected static string Selected => UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name;
 
-	protected static GameObject[] PickUps => Singleton<LevelGenerator>.Instance.pickUpPrefabs;
-	protected static GameObject[] Traps => Singleton<LevelGenerator>.Instance.trapPrefabs;
+	protected static GameObject[] PickUps => LevelGenerator.Instance.pickUpPrefabs;
+	protected static GameObject[] Traps => LevelGenerator.Instance.trapPrefabs;
 	protected static GameObject Weapon(int i) => PickUps[i].GetComponent<WeaponPickUpBehaviour>().weapon;
 
 	protected static EnemyBehaviour[] Enemies => GameObject.FindGameObjectsWithTag("Enemy").Select(g => g.GetComponent<EnemyBehaviour>()).ToArray();
