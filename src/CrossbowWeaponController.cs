@@ -80,11 +80,11 @@ public class CrossbowWeaponController : SecondaryWeaponController
 	{
 		gameObject.GetComponent<AudioSource>().Play();
 
-		GameObject pebbleObj = Instantiate(projectile, ammo.transform.position, transform.rotation) as GameObject;
-		pebbleObj.GetComponent<ProjectileBehaviour>().damage = damage;
+		GameObject boltObj = Instantiate(projectile, ammo.transform.position, transform.rotation) as GameObject;
+		boltObj.GetComponent<ProjectileBehaviour>().damage = damage;
 		// A partial charge scales speed and knockback; chargeState 0.5 gives half of each.
-		pebbleObj.GetComponent<ProjectileBehaviour>().speed = speed * chargeState;
-		pebbleObj.GetComponent<ProjectileBehaviour>().throwBack = throwBack * chargeState;
+		boltObj.GetComponent<ProjectileBehaviour>().speed = speed * chargeState;
+		boltObj.GetComponent<ProjectileBehaviour>().throwBack = throwBack * chargeState;
 	}
 
 	public override void Draw()

@@ -462,7 +462,7 @@ public class EnemyBehaviour : MonoBehaviour
 		{
 			// The flash starts at a red tint (green and blue at 0.6) and fades to white over 0.5 s
 			// after flashStart.
-			float newFlashAlpha = Mathf.Lerp(0.6f, 1, (Time.time - flashStart) / flashLength);
+			float flashTint = Mathf.Lerp(0.6f, 1, (Time.time - flashStart) / flashLength);
 			foreach(SpriteRenderer sprite in spritesToFlash)
 			{
 				// Sprites on the Effects sorting layer keep their own colour and are not tinted by
@@ -471,7 +471,7 @@ public class EnemyBehaviour : MonoBehaviour
 				{
 					continue;
 				}
-				sprite.color = new Color(1, newFlashAlpha, newFlashAlpha);
+				sprite.color = new Color(1, flashTint, flashTint);
 			}
 		}
 		else if(!isInvisible)
@@ -592,9 +592,7 @@ public class EnemyBehaviour : MonoBehaviour
 			float currentSpeed = isEnraged ? speed * 1.2f : speed;
 			transform.Translate(toTarget.normalized * currentSpeed / 1000);
 
-			if(CheckForStuck())
-			{
-			}
+			CheckForStuck();
 		}
 		else
 		{
@@ -1358,19 +1356,19 @@ public class EnemyBehaviour : MonoBehaviour
 		}
 	}
 
-	protected virtual void SetVisibility(bool val)
+	protected virtual void SetVisibility(bool visible)
 	{
 		if(!HasPerk((int) PerkType.Invisibility) || isStunned)
 		{
 			return;
 		}
 
-		// This only flips state when it changes: "isInvisible == val" means the wanted visibility
+		// This only flips state when it changes: "isInvisible == visible" means the wanted visibility
 		// differs from the current one. Stunned enemies keep their current visibility.
-		if(isInvisible == val)
+		if(isInvisible == visible)
 		{
 			visibilityChangedTS = Time.time;
-			isInvisible = !val;
+			isInvisible = !visible;
 		}
 	}
 

@@ -132,10 +132,10 @@ public class PlayerController : MonoBehaviour {
 				float spinDuration = GameController.Instance.regularFinishingDuration;
 				// The spin ramps from 30% to full speed over the finishing duration. The lerp
 				// clamps its fraction, so it stays at full speed after that.
-				float spinningSpeedCondition = Mathf.Lerp(0.3f, 1, (Time.time - GameController.Instance.levelFinishedTS) / spinDuration);
+				float spinSpeedFactor = Mathf.Lerp(0.3f, 1, (Time.time - GameController.Instance.levelFinishedTS) / spinDuration);
 				// At full speed the head turns 12 whole circles over spinDuration. For example,
 				// with 2 s and a 0.02 s step that is 4320 / 2 * 0.02 = 43.2 degrees per step.
-				float spinAngle = 360f * 12 / spinDuration * Time.fixedDeltaTime * spinningSpeedCondition;
+				float spinAngle = 360f * 12 / spinDuration * Time.fixedDeltaTime * spinSpeedFactor;
 				head.transform.Rotate(0, 0, spinAngle);
 				weaponPivot.transform.Rotate(0, 0, spinAngle);
 				
@@ -224,9 +224,9 @@ public class PlayerController : MonoBehaviour {
 		
 		// Gives a half-second red flash after a hit. Green and blue go from 0.6 back up to 1.
 		if (Time.time < lastDamageTS + 0.5f) {
-			float damageCondition = Mathf.Lerp(0.6f, 1, (Time.time - lastDamageTS) / 0.5f);
-			helmet.GetComponent<SpriteRenderer>().color = new Color(1, damageCondition, damageCondition);
-			eyes.GetComponent<SpriteRenderer>().color = new Color(1, damageCondition, damageCondition);
+			float flashTint = Mathf.Lerp(0.6f, 1, (Time.time - lastDamageTS) / 0.5f);
+			helmet.GetComponent<SpriteRenderer>().color = new Color(1, flashTint, flashTint);
+			eyes.GetComponent<SpriteRenderer>().color = new Color(1, flashTint, flashTint);
 		} else {
 			helmet.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1);
 			eyes.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1);	
@@ -388,33 +388,33 @@ public class PlayerController : MonoBehaviour {
 				enemyBehaviour.DealDamage();
 			}
 		} else if (other.gameObject.tag == "Trap") {
-			TrapBehaviour component = other.gameObject.GetComponentInParent<TrapBehaviour>();
-			if (component.isDamaging) {
-				Damage(component.damage, component.displayName);
+			TrapBehaviour trap = other.gameObject.GetComponentInParent<TrapBehaviour>();
+			if (trap.isDamaging) {
+				Damage(trap.damage, trap.displayName);
 				// Clearing isDamaging makes a trap hit only once, even though OnTriggerStay2D
 				// fires every physics step while overlapping.
-				component.isDamaging = false;
+				trap.isDamaging = false;
 				
-				if (component.throwbackSpeed != 0) {
-					Vector3 direction = transform.position - component.gameObject.transform.position;
-					ThrowBack(direction, component.throwbackSpeed, component.throwbackDuration);
+				if (trap.throwbackSpeed != 0) {
+					Vector3 direction = transform.position - trap.gameObject.transform.position;
+					ThrowBack(direction, trap.throwbackSpeed, trap.throwbackDuration);
 				}
 			}
 		} else if (other.gameObject.tag == "AOE") {
-			AOEBehaviour component = other.GetComponentInParent<AOEBehaviour>();
+			AOEBehaviour aoe = other.GetComponentInParent<AOEBehaviour>();
 			// The AOE keeps a list of objects it has hit. Adding the player to it stops repeat
 			// damage from the same effect.
-			if (component.isDamaging(gameObject)) {
-				component.damaged.Add(gameObject);
+			if (aoe.isDamaging(gameObject)) {
+				aoe.damaged.Add(gameObject);
 
-				Damage(component.damage, component.owner);
+				Damage(aoe.damage, aoe.owner);
 			}
 		}
 	}
 
 	protected void UpdateDirection() {
 		Vector3 target;
-		Vector2 sourse;
+		Vector2 toTarget;
 		Vector3 gamepadAim = GamepadHelper.GetAim();
 		// Gamepad aim wins over the mouse whenever the stick is off centre.
 		if (gamepadAim.magnitude > 0) {
@@ -422,13 +422,13 @@ public class PlayerController : MonoBehaviour {
 		} else {
 			target = mainCamera.ScreenToWorldPoint(Input.mousePosition);
 		}
-		sourse = target - transform.position;
+		toTarget = target - transform.position;
 		weaponAim.SetTargetPosition(target);
 		transform.FindChild("PlayerTargetPivot").GetComponent<WeaponAim>().SetTargetPosition(target);
 		
 		// If the target is exactly on the player, the magnitude is 0 and normX becomes NaN.
-		float magnitude = Mathf.Sqrt(sourse.x * sourse.x + sourse.y * sourse.y);
-		float normX = sourse.x / magnitude;
+		float magnitude = Mathf.Sqrt(toTarget.x * toTarget.x + toTarget.y * toTarget.y);
+		float normX = toTarget.x / magnitude;
 		eyes.transform.localPosition = new Vector2(eyesMovement * normX, 0);
 		// The eyes shift toward the side being aimed at and narrow by up to 10% when aiming
 		// straight sideways.
@@ -748,7 +748,6 @@ public class PlayerController : MonoBehaviour {
 	
 	protected void AdjustStatusIcons() {
 		float MINIMUM_ANGLE_DIFFERENCE = 30;
-		float STEP = MINIMUM_ANGLE_DIFFERENCE;
 		
 		// Fans the icons out 30 degrees apart, centred on 0. For example, 3 icons sit at -30, 0
 		// and 30.
@@ -758,7 +757,7 @@ public class PlayerController : MonoBehaviour {
 		int index = 0;
 		foreach (StatusIcon statusIcon in statusIcons) {
 			StatusIconBehaviour behaviour = statusIcon.obj.GetComponent<StatusIconBehaviour>();
-			behaviour.angle = min + index * STEP;
+			behaviour.angle = min + index * MINIMUM_ANGLE_DIFFERENCE;
 			
 			index ++;
 		}

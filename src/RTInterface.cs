@@ -76,20 +76,20 @@ public class RTInterface : Singleton<RTInterface> {
 		else { return x.name.CompareTo(y.name); }
 	}
 
-	public void SetLevel(int l) {
+	public void SetLevel(int level) {
 		// Return if we are currently in some bar, and not in a stage.
 		if (!GameObject.Find("LevelPanel")) { return; }
 
 		timerLaunched = false;
 		GameObject.Find("LevelPanel").transform.FindChild("Hourglass").GetComponent<AudioSource>().Stop();
 
-		// -1 hides the marks; other levels pick marks[l - 1], e.g. level 3 shows marks[2].
-		if (l == -1) {
+		// -1 hides the marks; other levels pick marks[level - 1], e.g. level 3 shows marks[2].
+		if (level == -1) {
 			marksImage.color = Color.clear;
 		} else {
-			l = Mathf.Clamp(l, 0, 25);
+			level = Mathf.Clamp(level, 0, 25);
 			marksImage.color = Color.white;
-			marksImage.sprite = marks[l - 1];
+			marksImage.sprite = marks[level - 1];
 		}
 	}
 	
@@ -163,7 +163,7 @@ public class RTInterface : Singleton<RTInterface> {
 		int parTime = StageHelper.Instance.GetCurrentStage().parTime;
 		// Par time is split into sand.Length - 1 steps; with par 120 and 7 sprites each step is 20
 		// s, so at 50 s sandId is 2.
-		float delimiter = (float)parTime / (float)(sand.Length - 1);
+		float delimiter = (float)parTime / (sand.Length - 1);
 
 		int sandId = Mathf.FloorToInt(time / delimiter);
 		sandId = Mathf.Clamp(sandId, 0, sand.Length - 1);
@@ -267,11 +267,11 @@ public class RTInterface : Singleton<RTInterface> {
 			if (heart.sprite != groups[4]) {
 				// Sprite name order decides the animation, so heart sprite names must sort by fill
 				// level.
-				int oldIndex = oldSpriteName.CompareTo(heart.sprite.name);
-				if (oldIndex < 0) {
+				int comparison = oldSpriteName.CompareTo(heart.sprite.name);
+				if (comparison < 0) {
 					heartContainer.GetComponent<Animator>().SetTrigger("HeartsBounce");
 					wasDamaged = true;
-				} else if (oldIndex > 0) {
+				} else if (comparison > 0) {
 					heartContainer.GetComponent<Animator>().SetTrigger("HeartsChange");
 					wasDamaged = true;
 				}

@@ -16,7 +16,7 @@ public class SwordWeaponController : WeaponController
 	protected bool isOnLeft;
 	protected Quaternion leftPosition;
 	protected Quaternion leftChargedPosition;
-	protected Quaternion rigthPosition;
+	protected Quaternion rightPosition;
 	protected Quaternion rightChargedPosition;
 	#endregion
 
@@ -31,7 +31,7 @@ public class SwordWeaponController : WeaponController
 		// -90.
 		leftPosition = Quaternion.Euler(0, 0, attackArk / 2f);
 		leftChargedPosition = Quaternion.Euler(0, 0, attackArk / 2f + chargeArk);
-		rigthPosition = Quaternion.Euler(0, 0, -attackArk / 2f);
+		rightPosition = Quaternion.Euler(0, 0, -attackArk / 2f);
 		rightChargedPosition = Quaternion.Euler(0, 0, -attackArk / 2f - chargeArk);
 
 		if (startOnLeft)
@@ -41,7 +41,7 @@ public class SwordWeaponController : WeaponController
 		}
 		else
 		{
-			weapon.transform.localRotation = rigthPosition;
+			weapon.transform.localRotation = rightPosition;
 			isOnLeft = false;
 		}
 	}
@@ -50,7 +50,7 @@ public class SwordWeaponController : WeaponController
 	protected override void ChargeAction()
 	{
 		float t = (Time.time - chargeStartedTS) / realChargeDuration; // real charge duration
-		Quaternion from = isOnLeft ? leftPosition : rigthPosition;
+		Quaternion from = isOnLeft ? leftPosition : rightPosition;
 		Quaternion to = isOnLeft ? leftChargedPosition : rightChargedPosition;
 		weapon.transform.localRotation = Quaternion.Lerp(from, to, t);
 	}
@@ -63,7 +63,7 @@ public class SwordWeaponController : WeaponController
 		float t1 = (Time.time - attackStartedTS) / attackDuration;
 		Quaternion from = isOnLeft ? leftChargedPosition : rightChargedPosition;
 		// The swing ends at the opposite side's rest angle, not its charged one.
-		Quaternion to = isOnLeft ? rigthPosition : leftPosition;
+		Quaternion to = isOnLeft ? rightPosition : leftPosition;
 
 		weapon.transform.localRotation = Quaternion.Lerp(from, to, t1);
 	}
@@ -71,7 +71,7 @@ public class SwordWeaponController : WeaponController
 	/// <summary> Flips the weapon. </summary>
 	protected override void AfterAttackAction()
 	{
-		Quaternion to = isOnLeft ? rigthPosition : leftPosition;
+		Quaternion to = isOnLeft ? rightPosition : leftPosition;
 		weapon.transform.localRotation = to;
 		// Toggling the side makes the next charge wind up from where this swing ended.
 		isOnLeft = !isOnLeft;
@@ -88,7 +88,7 @@ public class SwordWeaponController : WeaponController
 		SwordWeaponController sword = next.GetComponent<SwordWeaponController>();
 		if (sword)
 		{
-			sword.startOnLeft = isOnLeft ? true : false;
+			sword.startOnLeft = isOnLeft;
 		}
 	}
 }

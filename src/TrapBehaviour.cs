@@ -114,10 +114,10 @@ public abstract class TrapBehaviour : MonoBehaviour
 			RechargeAction();
 	}
 
-	protected void SetSprites(bool val)
+	protected void SetSprites(bool visible)
 	{
 		foreach (SpriteRenderer renderer in gameObject.GetComponentsInChildren<SpriteRenderer>())
-			renderer.enabled = val;
+			renderer.enabled = visible;
 	}
 
 	// Переопределяется в наследниках
