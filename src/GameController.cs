@@ -446,7 +446,7 @@ public class GameController : Singleton<GameController>
 		LevelObjectBehaviour[] objects = GameObject.Find ("Objects").GetComponentsInChildren<LevelObjectBehaviour> ();
 		foreach (LevelObjectBehaviour obj in objects) {
 			// A nonzero n overrides the stage's tile set. The N key uses this to force tile set 1.
-			obj.ChangeTileSet ((n != 0 ? n : StageHelper.Instance.GetCurrentStage ().tileSetId));
+			obj.ChangeTileSet (n != 0 ? n : StageHelper.Instance.GetCurrentStage ().tileSetId);
 		}
 	}
 

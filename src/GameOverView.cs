@@ -144,7 +144,7 @@ public class GameOverView : Singleton<GameOverView>
 					UnlockInfo info = ProgressionHelper.Instance.unlocksInfo[idsList[0]];
 					idsList.RemoveAt(0);
 
-					sealImage.gameObject.GetComponent<UnityEngine.UI.Image>().sprite = info.seal;	
+					sealImage.gameObject.GetComponent<Image>().sprite = info.seal;	
 					sealImage.gameObject.GetComponent<ShowTooltip>().text = info.name;
 					sealImage.gameObject.GetComponent<ShowTooltip>().description = info.description;	
 				}				
@@ -155,7 +155,7 @@ public class GameOverView : Singleton<GameOverView>
 			float time = StatisticsHelper.Instance.GetMetricValue("Run time");
 			if (time < 60)
 			{
-				timeScoreText.text = "Spent time: " + (time) + " s";
+				timeScoreText.text = "Spent time: " + time + " s";
 			}
 			else
 			{

@@ -51,7 +51,7 @@ public class HammerWeaponController : WeaponController
 
 		leftRestPosition = Quaternion.Euler(0, 0, -attackArk / 2f);
 		leftUtmostPosition = Quaternion.Euler(0, 0, 0);
-		leftChargedPosition = Quaternion.Euler(0, 0, (-(attackArk / 2f)) - chargeArk);
+		leftChargedPosition = Quaternion.Euler(0, 0, -(attackArk / 2f) - chargeArk);
 
 		restPosition = rightRestPosition;
 		chargedPosition = rightChargedPosition;

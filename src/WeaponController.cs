@@ -65,7 +65,7 @@ public abstract class WeaponController : MonoBehaviour
         {
             // Each grade's sprite must be a child of "weapon" named "sprite:" plus the grade name.
             // Grades without one are skipped and get no visuals.
-            Transform sprite = weapon.transform.FindChild(("sprite:"+grade.name));
+            Transform sprite = weapon.transform.FindChild("sprite:"+grade.name);
             if (!sprite)
             {
                 Debug.Log(name + " cannot find grade "+grade.name);
