@@ -41,9 +41,8 @@ public class DragonBehaviour : EnemyBehaviour {
 
 		// No perks at spawn; perks come only from the list below.
 		startingPerks = new int[0];
-		//1 = brutality, 5 = acidburn, 6 = wound, 8 = rage, 14 = fierceness, 16 = throwback
-
-		availablePerks = new int[] { 8, 6, 5, 1, 14, 16 };
+		availablePerks = new int[] { (int)PerkType.Enraging, (int)PerkType.BleedingAttack, (int)PerkType.PoisonAttack,
+			(int)PerkType.SlowsDown, (int)PerkType.Regenerating, (int)PerkType.ThrowsBack };
 
 		enragedDmgBonus = rageDmgBonus;
 		enragedTreshold = rageTreshold;
@@ -69,12 +68,12 @@ public class DragonBehaviour : EnemyBehaviour {
 	protected override void InflictDOTs() {
 		
 		//acidBurn and wound
-		if (HasPerk(5) && UnityEngine.Random.Range(0,100) < acidBurnChance) {
+		if (HasPerk((int)PerkType.PoisonAttack) && Random.Range(0,100) < acidBurnChance) {
 			playerController.AddDOT("poison", acidBurnDuration, acidBurnInterval, acidBurnDamage, displayName);
 			lastDamageEffectTS = Time.time;
 		}
 		// Rolled on its own, so one attack can apply both poison and bleeding.
-		if (HasPerk(6) && UnityEngine.Random.Range(0,100) < woundChance) {
+		if (HasPerk((int)PerkType.BleedingAttack) && Random.Range(0,100) < woundChance) {
 			playerController.AddDOT("bleeding", woundDuration, woundInterval, woundDamage, displayName);
 			lastDamageEffectTS = Time.time;
 		}
