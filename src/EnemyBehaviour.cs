@@ -1363,8 +1363,8 @@ public class EnemyBehaviour : MonoBehaviour
 			return;
 		}
 
-		// This only flips state when it changes: "isInvisible == visible" means the wanted visibility
-		// differs from the current one. Stunned enemies keep their current visibility.
+		// This only flips state when it changes: "isInvisible == visible" means the wanted
+		// visibility differs from the current one. Stunned enemies keep their current visibility.
 		if(isInvisible == visible)
 		{
 			visibilityChangedTS = Time.time;
